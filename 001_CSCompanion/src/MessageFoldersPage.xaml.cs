@@ -1,0 +1,44 @@
+using System;
+
+using Xamarin.Forms;
+
+namespace CSCompanion
+{
+	public partial class MessageFoldersPage : ContentPage
+	{
+        VMMessageFolders _vmMessageFolders;
+
+        public MessageFoldersPage()
+        {
+            _vmMessageFolders = new VMMessageFolders();
+            InitializeComponent();
+
+            BindingContext = _vmMessageFolders;
+
+            folders.ItemTapped += (sender, e) => 
+            {
+                VMMessageFolderItem item = e.Item as VMMessageFolderItem;
+                // TargetPage must be an assembly-qualified or same-assembly type name with a
+                // constructor taking one string; unknown names are ignored.
+                Type nextPage = Type.GetType(item.TargetPage);
+                if (nextPage != null)
+                {
+                    Page page = (Page)Activator.CreateInstance(nextPage, new object[] { item.Title });
+                    Navigation.PushAsync(page);
+                }
+            };
+
+            var cacheManager = DependencyService.Get<ICacheManager>();
+            // Only the first construction shows the folder list; later ones go straight to unread
+            // messages, since the cached flag is never cleared here.
+            if (cacheManager.Contains("MessageFoldersDisplayed"))
+            {
+                Navigation.PushAsync(new UnreadMessagesPage("Unread"));
+            }
+            else
+            {
+                cacheManager.Save("MessageFoldersDisplayed", true);
+            }
+        }
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using NodaTime;
+using NodaTime.Text;
+
+namespace TeltaLor.Clock
+{
+    public static class UserClockServiceFormatTaskDueAgo
+    {
+        public static String FormatLocalDateTimeFromNowForTaskDueAgo(this UserClockService clock, LocalDateTime? aDateTime)
+        {
+            var retVal = "";
+            if (aDateTime != null)
+            {
+                retVal = clock.FormatLocalDateTimeFromNowForTaskDueAgo(aDateTime.Value);
+            }
+            return retVal;
+        }
+
+        public static String FormatLocalDateTimeFromNowForTaskDueAgo(this UserClockService clock, LocalDateTime aDateTime)
+        {
+            return applyTasksDueAgoFormat(clock, aDateTime);
+        }
+
+        /// <summary>
+        /// Text showing how long ago a task fell due.
+        /// </summary>
+        private static String applyTasksDueAgoFormat(this UserClockService clock, LocalDateTime aDateTime) 
+        {
+            String retVal = "";
+            var nowLocalDateTime = clock.GetLocalDateTime();
+
+            // The period is measured from now to the due time, so the amounts are negative for
+            // past times and Math.Abs removes the sign.
+            var difference = Period.Between(nowLocalDateTime, aDateTime);
+            var dayDifference = difference.Days;
+
+            // Days counts whole days after any weeks, months and years; hours and minutes are each
+            // only the remainder.
+            if (dayDifference >= 1)
+            {
+                retVal = string.Format("Due {0} days ago", Math.Abs(difference.Days));
+            }
+            else if (difference.Hours >= 1)
+            {
+                retVal = string.Format("Due {0} hours ago", Math.Abs(difference.Hours));
+            }
+            else
+            {
+                retVal = string.Format("Due {0} mins ago", Math.Abs(difference.Minutes));
+            }
+
+            return retVal;
+        }
+    }
+}

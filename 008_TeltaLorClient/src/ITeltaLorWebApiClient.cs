@@ -1,0 +1,66 @@
+using TeltaLor.Client.Common;
+using TeltaLor.Client.Models;
+using TeltaLor.Client.Models.Pagination;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace TeltaLor.Client
+{
+    /// <summary>
+    /// Modules address endpoints by module name plus path id, as loaded by RegisterService or
+    /// AddEndpoint.
+    /// </summary>
+    public interface ITeltaLorWebApiClient
+    {
+        AuthenticationHelper Authentication { get; }
+        Guid FacilityId { get; }
+
+        Dictionary<string, string> Endpoints { get; }
+
+        void AddEndpoints(string moduleName, Dictionary<string, string> endpoints);
+        void AddEndpoint(string moduleName, string key, string value);
+
+        Task RegisterService(IApiService service, string configFileName);
+
+        /// <summary>
+        /// Returns default, null for class types, when the service type was never registered.
+        /// </summary>
+        T GetService<T>() where T : IApiService;
+
+        Task<byte[]> GetBytes(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        Task<string> Get(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        Task<T> Get<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        /// <summary>
+        /// U is the type the body is read into; only T = PageModel returns a result.
+        /// </summary>
+        Task<T> Get<T, U>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        
+        Task<string> Post(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<T> Post<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+
+        Task<string> Put(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<T> Put<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+
+        Task<string> Delete(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<T> Delete<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+
+        /// <summary>
+        /// Each returns default when the page model or its link is missing, so callers must check
+        /// for null.
+        /// </summary>
+        Task<T> First<T, U>(T pageModel) where T : PageModel;
+        Task<T> Next<T, U>(T pageModel) where T : PageModel;
+        Task<T> Prev<T, U>(T pageModel) where T : PageModel;
+        Task<T> Last<T, U>(T pageModel) where T : PageModel;
+        /// <summary>
+        /// Pages past the last one return default without sending a request.
+        /// </summary>
+        Task<T> Page<T, U>(T pageModel, int page) where T : PageModel;
+
+        Task<T> Upload<T>(string moduleName, string pathName, string mimeType, Stream attachment, string fileName, Dictionary<string, string> parameters = null);
+    }
+}
