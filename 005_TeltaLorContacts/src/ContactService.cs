@@ -65,7 +65,7 @@ namespace TeltaLor.Contacts
 
             TeltaLorWebApiClientHttpParms parameters = new TeltaLorWebApiClientHttpParms()
             {
-                Payload = backendOptionModel.Serialize()
+                Payload = CSJsonConvert.Serialize(backendOptionModel)
             };
 
             // Sent as a POST because the filter, including the category list, travels in the body.
@@ -100,7 +100,7 @@ namespace TeltaLor.Contacts
         {
             TeltaLorWebApiClientHttpParms parameters = new TeltaLorWebApiClientHttpParms()
             {
-                Payload = postModel.Serialize()
+                Payload = CSJsonConvert.Serialize(postModel)
             };
 
             ContactReferenceDetail cr = await _client.Post<ContactReferenceDetail>(ModuleName, "CreateContactReference", parameters);
@@ -119,7 +119,7 @@ namespace TeltaLor.Contacts
                 {
                     { "id", id.ToString() }
                 },
-                Payload = putModel.Serialize()
+                Payload = CSJsonConvert.Serialize(putModel)
             };
 
             // Uses the id from the query string; the put model also carries its own Id, and

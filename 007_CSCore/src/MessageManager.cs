@@ -197,7 +197,7 @@ namespace CSCore
 					await RequestNextPage(pageModel);
 					break;
 
-				case PagingRelationship.Previous:
+				case PagingRelationship.Prev:
 					await RequestPrevPage(pageModel);
 					break;
 

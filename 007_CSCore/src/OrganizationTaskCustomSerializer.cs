@@ -19,14 +19,14 @@ namespace CSCore
          {
             // Throws InvalidCastException if the model is not an OrganizationTask.
             var task = (OrganizationTask)model;
-            if (model.Action == ModelAction.AssignTask)
+            if (model.Action == (int)OrganizationTaskAction.Assign)
             {
                AssignTaskInstance instance = new AssignTaskInstance();
                instance.Id = task.Id;
                instance.AssignedToId = task.AssignedUserId;
                results = CSJsonConvert.Serialize(instance);
             }
-            else if (model.Action == ModelAction.Close)
+            else if (model.Action == (int)OrganizationTaskAction.Close)
             {
                var instance = new CloseTaskInstance();
                instance.Id = task.Id;
@@ -38,7 +38,7 @@ namespace CSCore
                instance.Note = task.Note;
                results = CSJsonConvert.Serialize(instance);
             }
-            else if (model.Action == ModelAction.Exception)
+            else if (model.Action == (int)OrganizationTaskAction.CloseIncomplete)
             {
                var instance = new CloseTaskInstance();
                instance.Id = task.Id;

@@ -8,7 +8,7 @@ namespace CSCore
         /// <summary>
         /// Relationship is None when the caller gives no paging relationship.
         /// </summary>
-        public PageModelSender(PagingRelationship  rel = PagingRelationship.None)
+        public PageModelSender(PagingRelationship  rel = PagingRelationship.Initial)
         {
             Relationship = rel;
         }

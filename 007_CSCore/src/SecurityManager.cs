@@ -123,7 +123,7 @@ namespace CSCore
 
         public static TeltaLorApiServerEnvironment GetCurrentEnvironment()
         {
-            var currentEnvironment = TeltaLorApiServerEnvironment.Production;
+            var currentEnvironment = TeltaLorApiServerEnvironment.Prod;
 
             var cacheManager = DependencyService.Get<ICacheManager>(DependencyFetchTarget.GlobalInstance);
             if (cacheManager.Contains("CurrentEnvironment"))
@@ -395,7 +395,7 @@ namespace CSCore
             ICacheManager cacheManager = DependencyService.Get<ICacheManager>(DependencyFetchTarget.GlobalInstance);
             if (!cacheManager.Contains("CurrentEnvironment"))
             {
-                cacheManager.Save("CurrentEnvironment", TeltaLorApiServerEnvironment.Production.ToString());
+                cacheManager.Save("CurrentEnvironment", TeltaLorApiServerEnvironment.Prod.ToString());
             }
 
             _availableEnvironments = Enum.GetNames(typeof(TeltaLorApiServerEnvironment)).Where(e => e != "Local").ToList();

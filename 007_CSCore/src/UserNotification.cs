@@ -1,5 +1,4 @@
 using NodaTime;
-using TeltaLor.Contacts.Models.PatientProfile;
 
 namespace CSCore
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using TeltaLor.Client.Enumerations.Pagination;
-using TeltaLor.Client.Interfaces;
 using TeltaLor.Client.Models;
 using TeltaLor.Client.Models.Pagination;
-using CSCore.Models;
 using Xamarin.Forms;
 
 namespace CSCore

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 namespace TeltaLor.Client
 {
     /// <summary>
+    /// <para>Defines the method signatures for a the  web api client class that consume REST/JSON Responses for primary data transfer</para>
     /// Modules address endpoints by module name plus path id, as loaded by RegisterService or
     /// AddEndpoint.
     /// </summary>
@@ -21,9 +22,15 @@ namespace TeltaLor.Client
 
         Dictionary<string, string> Endpoints { get; }
 
+        /// <summary>
+        /// Endpoints are grouped by module name, mapping a path key to a path value.
+        /// </summary>
         void AddEndpoints(string moduleName, Dictionary<string, string> endpoints);
         void AddEndpoint(string moduleName, string key, string value);
 
+        /// <summary>
+        /// Loads the service's endpoint configuration from the named file.
+        /// </summary>
         Task RegisterService(IApiService service, string configFileName);
 
         /// <summary>
@@ -31,9 +38,13 @@ namespace TeltaLor.Client
         /// </summary>
         T GetService<T>() where T : IApiService;
 
+        /// <summary>
+        /// Returns the raw response body without deserialising it.
+        /// </summary>
         Task<byte[]> GetBytes(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
         Task<string> Get(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
         Task<T> Get<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        //paging specific
         /// <summary>
         /// U is the type the body is read into; only T = PageModel returns a result.
         /// </summary>
@@ -49,6 +60,8 @@ namespace TeltaLor.Client
         Task<T> Delete<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
 
         /// <summary>
+        /// The navigation methods take a page model from an earlier paged call and fetch the page
+        /// it relates to.
         /// Each returns default when the page model or its link is missing, so callers must check
         /// for null.
         /// </summary>
@@ -57,10 +70,15 @@ namespace TeltaLor.Client
         Task<T> Prev<T, U>(T pageModel) where T : PageModel;
         Task<T> Last<T, U>(T pageModel) where T : PageModel;
         /// <summary>
+        /// page is the page number to fetch.
         /// Pages past the last one return default without sending a request.
         /// </summary>
         Task<T> Page<T, U>(T pageModel, int page) where T : PageModel;
 
+        /// <summary>
+        /// Sends the stream under the given file name and mime type; parameters are plain string
+        /// pairs.
+        /// </summary>
         Task<T> Upload<T>(string moduleName, string pathName, string mimeType, Stream attachment, string fileName, Dictionary<string, string> parameters = null);
     }
 }
