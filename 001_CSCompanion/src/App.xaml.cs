@@ -3,6 +3,8 @@ using CSCore;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 
 namespace CSCompanion
 {

@@ -36,7 +36,7 @@ namespace CSCompanion
         private void OnClose(Object sender, EventArgs args)
         {
             MessagingCenter.Send(this,
-                MessageToSend.RESET_TO_LOGIN_AFTER_ERROR);
+                PubSubTopic.ResetToLoginAfterError);
         }
 
 
@@ -72,7 +72,7 @@ namespace CSCompanion
                     };
 
                     MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                        MessageToSend.CHANGE_PASSWORD,
+                        PubSubTopic.ChangePassword,
                         passwordChange);
                 }
                 else
@@ -98,9 +98,9 @@ namespace CSCompanion
             // The subscriptions are made again on every appearance, so they must be removed here
             // or a later appearance would register the handlers twice.
             MessagingCenter.Unsubscribe<SecurityManager, string>(this,
-                MessageFromOperations.SUCCESSFUL_CHANGE_PASSWORD_RESULT);
+                PubSubTopic.SuccessfulChangePasswordResult);
             MessagingCenter.Unsubscribe<SecurityManager, string>(this,
-                MessageFromOperations.UNSUCCESSFUL_CHANGE_PASSWORD_RESULT);
+                PubSubTopic.UnsuccessfulChangePasswordResult);
         }
 
 
@@ -128,7 +128,7 @@ namespace CSCompanion
         {
             //Successfully changed password
             MessagingCenter.Subscribe<SecurityManager, string>(this,
-                MessageFromOperations.SUCCESSFUL_CHANGE_PASSWORD_RESULT,
+                PubSubTopic.SuccessfulChangePasswordResult,
                 (sender, result) =>
                 {
                     // This is cleared off the main thread, before the UI dispatch, so the page
@@ -148,7 +148,7 @@ namespace CSCompanion
 
             //Unsuccessfully
             MessagingCenter.Subscribe<SecurityManager, string>(this,
-                MessageFromOperations.UNSUCCESSFUL_CHANGE_PASSWORD_RESULT,
+                PubSubTopic.UnsuccessfulChangePasswordResult,
                 (sender, result) =>
                 {
                     // A failed change re-enables the button so the user can correct the fields and

@@ -77,14 +77,14 @@ namespace CSCompanion
                 {
                     SubscribeToUpdateChartNoteResult();
                     MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                        MessageToSend.UPDATE_CHARTNOTE,
+                        PubSubTopic.UpdateChartNote,
                         _vmChartNoteEdit.Raw);
                 }
                 else
                 {
                     SubscribeToCreateChartNoteResult();
                     MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                        MessageToSend.CREATE_CHARTNOTE,
+                        PubSubTopic.CreateChartNote,
                         _vmChartNoteEdit.Raw);
                 }
             }
@@ -107,7 +107,7 @@ namespace CSCompanion
             // Categories are requested every time the page appears; the subscription above must
             // exist first so the reply is caught.
             MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                MessageToSend.REQUEST_CHARTNOTE_CATEGORIES);
+                PubSubTopic.RequestChartNoteCategories);
         }
 
 
@@ -116,7 +116,7 @@ namespace CSCompanion
             base.OnDisappearing();
 
             MessagingCenter.Unsubscribe<ChartNotesManager, List<ChartNoteCategory>>(this,
-                MessageFromOperations.CHARTNOTE_CATEGORIES_RESULT);
+                PubSubTopic.ChartNoteCategoriesResult);
         }
 
 
@@ -130,7 +130,7 @@ namespace CSCompanion
         private void SubscribeToChartNoteCategoryResult()
         {
             MessagingCenter.Subscribe<ChartNotesManager, List<ChartNoteCategory>>(this,
-                MessageFromOperations.CHARTNOTE_CATEGORIES_RESULT,
+                PubSubTopic.ChartNoteCategoriesResult,
                 (sender, arg) =>
                 {
                     //Go to UI thread to do UI updates
@@ -150,7 +150,7 @@ namespace CSCompanion
         public void SubscribeToUpdateChartNoteResult()
         {
             MessagingCenter.Subscribe<ChartNotesManager, ChartNote>(this,
-                MessageFromOperations.UPDATE_CHARTNOTE_RESULT,
+                PubSubTopic.UpdateChartNoteResult,
                 (sender, arg) =>
                 {
                     Device.BeginInvokeOnMainThread(async () =>
@@ -159,7 +159,7 @@ namespace CSCompanion
                         // save handles only one reply.
                         _saving = false;
                         MessagingCenter.Unsubscribe<ChartNotesManager, ChartNote>(this,
-                            MessageFromOperations.UPDATE_CHARTNOTE_RESULT);
+                            PubSubTopic.UpdateChartNoteResult);
                         if (_parentPage != null)
                         {
                             // This tells the parent ChartNotePage to keep its own update
@@ -169,7 +169,7 @@ namespace CSCompanion
                         // The page is popped first and the page-level message is sent afterwards.
                         // ChartNotePage then pops itself, which returns the user to the list.
                         await NavigationExtension.SafePopAsync(this, false);
-                        MessagingCenter.Send(this, MessageFromPages.UPDATE_CHARTNOTE_RESULT);
+                        MessagingCenter.Send(this, PubSubTopic.UpdateChartNoteResult);
                     });
                 });
         }
@@ -183,14 +183,14 @@ namespace CSCompanion
         public void SubscribeToCreateChartNoteResult()
         {
             MessagingCenter.Subscribe<ChartNotesManager, ChartNote>(this,
-                MessageFromOperations.CREATE_CHARTNOTE_RESULT,
+                PubSubTopic.CreateChartNoteResult,
                 (sender, arg) =>
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         _saving = false;
                         MessagingCenter.Unsubscribe<ChartNotesManager, ChartNote>(this,
-                            MessageFromOperations.CREATE_CHARTNOTE_RESULT);
+                            PubSubTopic.CreateChartNoteResult);
                         // After a create the page only pops itself, because no detail page sits
                         // underneath it.
                         await NavigationExtension.SafePopAsync(this, false);

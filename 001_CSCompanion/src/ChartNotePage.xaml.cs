@@ -2,6 +2,7 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using CSCore;
 
 using CSCompanion.Extensions;
 
@@ -78,7 +79,7 @@ namespace CSCompanion
         public void SubscribeToUpdateChartNoteResult()
         {
             MessagingCenter.Subscribe<ChartNoteEditPage>(this,
-                MessageFromPages.UPDATE_CHARTNOTE_RESULT,
+                PubSubTopic.UpdateChartNoteResult,
                 (sender) =>
                 {
                     Device.BeginInvokeOnMainThread(async () =>
@@ -99,7 +100,7 @@ namespace CSCompanion
         private void UnsubscribeToUpdateChartNoteResult()
         {
             MessagingCenter.Unsubscribe<ChartNoteEditPage>(this,
-                MessageFromPages.UPDATE_CHARTNOTE_RESULT
+                PubSubTopic.UpdateChartNoteResult
                 );
         }
     }

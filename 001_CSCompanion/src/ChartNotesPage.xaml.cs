@@ -89,7 +89,7 @@ namespace CSCompanion
             base.OnDisappearing();
 
             MessagingCenter.Unsubscribe<ChartNotesManager, List<ChartNote>>(this,
-                MessageFromOperations.CHARTNOTES_RESULT);
+                PubSubTopic.ChartNotesResult);
         }
 
         protected override void OnAppearing()
@@ -109,7 +109,7 @@ namespace CSCompanion
             //Request the resident's chart notes
             _vmChartNotes.IsRefreshing = true;
             MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                MessageToSend.REQUEST_CHARTNOTES,
+                PubSubTopic.RequestChartNotes,
                 ((ModelBase)_resident).Id);
         }
 
@@ -118,7 +118,7 @@ namespace CSCompanion
         private void SubscribeToChartNotesManagerResult()
         {
             MessagingCenter.Subscribe<ChartNotesManager, List<ChartNote>>(this,
-                MessageFromOperations.CHARTNOTES_RESULT,
+                PubSubTopic.ChartNotesResult,
                 (sender, arg) =>
                 {
                     //Go to UI thread to do UI updates

@@ -51,7 +51,7 @@ namespace CSCompanion
             // base.OnAppearing is not called here.
             submitted = false;
             MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                MessageToSend.REQUEST_MESSAGE_RECIPIENT);
+                PubSubTopic.RequestMessageRecipient);
         }
         protected override void OnDisappearing()
         {
@@ -60,7 +60,7 @@ namespace CSCompanion
             // Only the send-result subscription is removed here. The recipient subscription
             // removes itself when its message arrives.
             MessagingCenter.Unsubscribe<MessageManager>(this,
-                MessageFromOperations.SUCCESSFUL_UPDATE_MESSAGE_RESULT);
+                PubSubTopic.SuccessfulUpdateMessageResult);
         }
 
 
@@ -99,7 +99,7 @@ namespace CSCompanion
                 if (_vmComposeMessage.MessageOkToSend())
                 {
                     MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                        MessageToSend.UPDATE_MESSAGE,
+                        PubSubTopic.UpdateMessage,
                         _vmComposeMessage.TheMessage
                         );
                 }
@@ -142,14 +142,14 @@ namespace CSCompanion
         private void SubscribeToMessageResult()
         {
             MessagingCenter.Subscribe<MessageManager>(this,
-                MessageFromOperations.SUCCESSFUL_UPDATE_MESSAGE_RESULT,
+                PubSubTopic.SuccessfulUpdateMessageResult,
                 (sender) =>
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         // The success message is broadcast before the page pops, so listeners hear
                         // it while the page still exists.
-                        MessagingCenter.Send(this, MessageFromPages.SUCCESSFUL_UPDATE_MESSAGE_RESULT);
+                        MessagingCenter.Send(this, PubSubTopic.SuccessfulUpdateMessageResult);
                         await NavigationExtension.SafePopAsync(this, false);
                     });
                 });

@@ -86,7 +86,7 @@ namespace CSCompanion
             base.OnDisappearing();
 
             MessagingCenter.Unsubscribe<ContactsManager, List<ContactSelectorViewModel>>(this,
-                MessageFromOperations.SUCCESSFUL_REQUEST_SELECTOR_CONTACTS_RESULT);
+                PubSubTopic.SuccessfulRequestSelectorContactsResult);
         }
 
         protected override void OnAppearing()
@@ -108,7 +108,7 @@ namespace CSCompanion
             // The subscription is made before the request; it is removed again in OnDisappearing.
             SubscribeToRequestSelectorContacts();
             MessagingCenter.Send(new DefaultMessagingCenterSender(),
-                MessageToSend.REQUEST_CONTACT_SELECTOR_CONTACTS,
+                PubSubTopic.RequestContactSelectorContacts,
                 cso);
         }
 
@@ -126,7 +126,7 @@ namespace CSCompanion
                 var selectedContants = new List<VMSelectorContact>();
                 selectedContants.Add((VMSelectorContact)e.Item);
                 MessagingCenter.Send(this,
-                    MessageFromPages.CONTACT_SELECTOR_SELECTED_CONTACTS,
+                    PubSubTopic.ContactSelectorSelectedContacts,
                     selectedContants);
 
                 //remove from master/detail
@@ -141,7 +141,7 @@ namespace CSCompanion
         private async void OnApply()
         {
             MessagingCenter.Send(this,
-                MessageFromPages.CONTACT_SELECTOR_SELECTED_CONTACTS,
+                PubSubTopic.ContactSelectorSelectedContacts,
                 _vmSelectorContacts.GetSelectedContacts());
 
             //remove from master/detail
@@ -152,7 +152,7 @@ namespace CSCompanion
         private void SubscribeToRequestSelectorContacts()
         {
             MessagingCenter.Subscribe<ContactsManager, List<ContactSelectorViewModel>>(this,
-                MessageFromOperations.SUCCESSFUL_REQUEST_SELECTOR_CONTACTS_RESULT,
+                PubSubTopic.SuccessfulRequestSelectorContactsResult,
                 (sender, contacts) =>
                 {
                    // This runs on the sending thread with no main-thread dispatch, unlike the

@@ -36,21 +36,21 @@ namespace CSCompanion
             SubscribeToMessageResult();
             // Action is set on the shared message object, and ComposeMessagePage reads it to
             // choose between reply, reply-all and forward.
-            _vmMessage.TheMessage.Action = CSCore.MessageAction.Reply;
+            _vmMessage.TheMessage.Action = (int)CSCore.MessageAction.Reply;
             Navigation.PushAsync(new ComposeMessagePage(_vmMessage.TheMessage));
         }
 
         protected void OnReplyAll(object sender, EventArgs e)
         {
             SubscribeToMessageResult();
-            _vmMessage.TheMessage.Action = CSCore.MessageAction.ReplyAll;
+            _vmMessage.TheMessage.Action = (int)CSCore.MessageAction.ReplyAll;
             Navigation.PushAsync(new ComposeMessagePage(_vmMessage.TheMessage));
         }
 
         protected void OnForward(object sender, EventArgs e)
         {
             SubscribeToMessageResult();
-            _vmMessage.TheMessage.Action = CSCore.MessageAction.Forward;
+            _vmMessage.TheMessage.Action = (int)CSCore.MessageAction.Forward;
             Navigation.PushAsync(new ComposeMessagePage(_vmMessage.TheMessage));
         }
 

@@ -55,7 +55,7 @@ namespace CSCompanion
         {
             VMIncidentPatientPersonContactedEdit viewModel = new VMIncidentPatientPersonContactedEdit
             (
-                apiModel: _vmPersonContacted.Raw,
+                personContacted: _vmPersonContacted.Raw,
                 state: IncidentState.Edit
             );
 

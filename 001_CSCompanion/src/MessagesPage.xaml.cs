@@ -74,7 +74,7 @@ namespace CSCompanion
             _vmMessages.IsRefreshing = true;
             // A relationship of none asks for the first or current page without following a paging
             // link.
-            MessagingCenter.Send(new PageModelSender(PagingRelationship.none), _pubsubTopic);
+            MessagingCenter.Send(new PageModelSender(PagingRelationship.Initial), _pubsubTopic);
         }
 
         protected void OnAdd(object sender, EventArgs e)
@@ -82,7 +82,7 @@ namespace CSCompanion
             addButton.IsEnabled = false;
 
             Message message = new Message();
-            message.Action = DataRowAction.New;
+            message.Action = (int)MessageAction.New;
             this.Navigation.PushAsync(new ComposeMessagePage(message));
         }
 

@@ -25,7 +25,7 @@ namespace CSCompanion
             PageViewModel.PageModel.WhichPage = selectedPage;
             // The view model's own page model is sent, so the page number set above travels with
             // the request.
-            MessagingCenter.Send<PageModelSender, CSPagedModel<T>>(new PageModelSender(PagingRelationship.none), RequestTopic, PageViewModel.PageModel);
+            MessagingCenter.Send<PageModelSender, CSPagedModel<T>>(new PageModelSender(PagingRelationship.Initial), RequestTopic, PageViewModel.PageModel);
         }
 
         protected virtual void OnPage(object sender, EventArgs args)

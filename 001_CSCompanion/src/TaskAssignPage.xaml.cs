@@ -63,7 +63,7 @@ namespace CSCompanion
 			}
 
 			_task.AssignedUserId = _vmUsers.SelectedUser.Id;
-			_task.Action = ActionType.Update;
+			_task.Action = (int)OrganizationTaskAction.Assign;
 			// The result subscription is made before sending, and the page pops only after the
 			// manager confirms the assignment.
 			SubscribeOrganizationTaskManagerResult();

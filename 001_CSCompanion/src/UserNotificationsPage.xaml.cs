@@ -62,7 +62,7 @@ namespace CSCompanion
             _vmUserNotifications.IsRefreshing = true;
             // Refresh always asks for the page relative to now, dropping the user's place in the
             // paging.
-            MessagingCenter.Send(new PageModelSender(TeltaLor.Client.Enumerations.Pagination.PagingRelationship.Now), "RequestInitialPageUserNotifications");
+            MessagingCenter.Send(new PageModelSender(TeltaLor.Client.Enumerations.Pagination.PagingRelationship.Initial), "RequestInitialPageUserNotifications");
         }
 
         private void SubscribeToUserNotificationResult()

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Reflection;
 using TeltaLor.Client.Models;
+using CSCore;
 using QuickMar.Security;
 
 namespace CSCompanion

@@ -29,7 +29,7 @@ namespace CSCompanion
             // it.
             PrefixBodyWith(_message.From, _message.DateSent, _message.Body);
 
-            if (_message.Action == (Message.MessageAction.Reply))
+            if (_message.Action == (int)MessageAction.Reply)
             {
                 // A reply addresses the original sender, changed from "First Last" to
                 // "Last,First".
@@ -40,7 +40,7 @@ namespace CSCompanion
                 var theSubject = String.Format("{0}{1} ", _RE, _message.Subject);
                 _message.Subject = theSubject;
             }
-            else if (_message.Action == Message.MessageAction.ReplyAll)
+            else if (_message.Action == (int)MessageAction.ReplyAll)
             {
                 // Reply-all joins the sender and the whole To string with ";", but To goes through
                 // PrepareUserNameForSending as a single name, so only its first two
@@ -53,14 +53,14 @@ namespace CSCompanion
                 var theSubject = String.Format("{0}{1} ", _RE, _message.Subject);
                 _message.Subject = theSubject;
             }
-            else if (_message.Action == Message.MessageAction.Forward)
+            else if (_message.Action == (int)MessageAction.Forward)
             {
                 _message.To = "";
                 _message.From = SecurityManager.UserInfo.Username;
                 var theSubject = String.Format("{0}{1} ", _FWD, _message.Subject);
                 _message.Subject = theSubject;
             }
-            else if (_message.Action == Message.MessageAction.New)
+            else if (_message.Action == (int)MessageAction.New)
             {
                 _message.From = SecurityManager.UserInfo.Username;
                 _message.Body = ""; //clear body for new msg

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TeltaLor.Client.Models;
+using QuickMar.Security;
 using TeltaLor.Documents.Models.ViewModels;
 
 using CSCore;
