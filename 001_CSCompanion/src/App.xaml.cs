@@ -33,6 +33,7 @@ namespace CSCompanion
         private static IncidentManager _incidentManager;
         private static DocumentManager _documentManager;
         private static ContactsManager _contactsManager;
+        private static DiagnosticsManager _diagnosticsManager;
 
         public static bool AppInForeground { get; set; }
 
@@ -126,6 +127,8 @@ namespace CSCompanion
             { _incidentManager = new IncidentManager();}
             if (_documentManager == null)
             { _documentManager = new DocumentManager();}
+            if (_diagnosticsManager == null)
+            { _diagnosticsManager = new DiagnosticsManager(); }
             
             // When a cached login exists, InitializationPage shows until SecurityManager answers
             // with "LoginIsActive" or "LoginIsNotActive", which swap the main page.

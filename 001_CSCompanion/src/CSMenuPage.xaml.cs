@@ -33,6 +33,11 @@ namespace CSCompanion
             MessagingCenter.Send(this, "ShowAboutPage");
         }
 
+        void OnDiagnostics(object sender, EventArgs args)
+        {
+            MessagingCenter.Send(this, "ShowDiagnosticsPage");
+        }
+
         public void Reset()
         {
             _vmMenu.Reset();

@@ -35,6 +35,8 @@ namespace CSCompanion
         /// </summary>
         private void OnClose(Object sender, EventArgs args)
         {
+            MessagingCenter.Send(new DefaultMessagingCenterSender(),
+                PubSubTopic.ResetToLoginAfterError);
             MessagingCenter.Send(this,
                 PubSubTopic.ResetToLoginAfterError);
         }

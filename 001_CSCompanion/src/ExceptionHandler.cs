@@ -148,6 +148,30 @@ namespace CSCompanion
                     HandleInternalException(arg);
                 });
 
+            MessagingCenter.Subscribe<CSMenuManager, CSException>(
+                this,
+                "InternalException",
+                (CSMenuManager sender, CSException arg) =>
+                {
+                    HandleInternalException(arg);
+                });
+
+            MessagingCenter.Subscribe<PushNotificationManager, CSException>(
+                this,
+                "InternalException",
+                (PushNotificationManager sender, CSException arg) =>
+                {
+                    HandleInternalException(arg);
+                });
+
+            MessagingCenter.Subscribe<App, Exception>(
+                this,
+                "InternalException",
+                (App sender, Exception arg) =>
+                {
+                    HandleInternalException(arg);
+                });
+
             //Debug
             
             MessagingCenter.Subscribe<DebugMessageCenterObject, string>(

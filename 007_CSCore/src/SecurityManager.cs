@@ -151,7 +151,8 @@ namespace CSCore
             }
             catch(Exception exception)
             {
-                MessagingCenter.Send(this, "InternalException", exception);
+                var csException = new CSException("CheckForActiveLogin", exception);
+                MessagingCenter.Send(this, "InternalException", csException);
             }
         }
 
@@ -331,7 +332,8 @@ namespace CSCore
                 { "GetOrganizationTask", "/api/core/OrganizationTaskInstance/{id}" },
                 { "AssignOrganizationTask", "/api/core/OrganizationTaskInstance/{id}/assign" },
                 { "CompleteOrganizationTask", "/api/core/OrganizationTaskInstance/{id}/close" },
-                { "SendPushToken", "/api/core/devicetokens" }
+                { "SendPushToken", "/api/core/devicetokens" },
+                { "GenerateHttp500", "/api/core/diagnostics/http500" }
             };
 
             client.AddEndpoints("TeltaLor Companion", endpoints);

@@ -2,10 +2,12 @@
 // (010_CSCompanionDroid), keeps pages appearing and disappearing as the Forms renderer would,
 // shows alerts, and acts on the screen as a user does. The screen itself is rendered by ScreenText.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using CSCore;
 using Xamarin.Forms;
@@ -56,6 +58,10 @@ namespace CompanionHost
             dataFolder = dataFolder ?? DefaultDataFolder();
             Directory.CreateDirectory(dataFolder);
             BootPlatform();
+            if (Current != null)
+                Current.PowerOff();
+            MessagingCenter.Subscribe<Page, AlertArguments>(s_subscriber, Page.AlertSignalName, (page, args) => Current._alert = args);
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(s_subscriber, Page.ActionSheetSignalName, (page, args) => Current._alert = args);
 
             var phone = new Phone(dataFolder, output ?? Console.Out);
             Current = phone;
@@ -84,14 +90,30 @@ namespace CompanionHost
             Device.PlatformServices = new StandInPlatformServices(s_ui);
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new StandInSystemResources());
-
-            MessagingCenter.Subscribe<Page, AlertArguments>(s_subscriber, Page.AlertSignalName, (page, args) => Current._alert = args);
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(s_subscriber, Page.ActionSheetSignalName, (page, args) => Current._alert = args);
             DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
             {
                 if (listener.Name == "HttpHandlerDiagnosticListener")
                     listener.Subscribe(new Observer<KeyValuePair<string, object>>(OnHttpEvent), name => true);
             }));
+        }
+
+        /// <summary>
+        /// A phone started again in the same process starts the app afresh, as a new process would:
+        /// the running app is put to sleep, every MessagingCenter subscription goes, and the App's
+        /// managers, which it keeps in static fields, are made anew.
+        /// </summary>
+        void PowerOff()
+        {
+            Settle();
+            Ui.Invoke(() =>
+            {
+                App?.SendSleep();
+                var subscriptions = typeof(MessagingCenter).GetField("_subscriptions", BindingFlags.Instance | BindingFlags.NonPublic);
+                ((IDictionary)subscriptions.GetValue(MessagingCenter.Instance)).Clear();
+                foreach (var field in typeof(CSCompanion.App).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                    if (!field.IsLiteral && !field.FieldType.IsValueType)
+                        field.SetValue(null, null);
+            });
         }
 
         static void OnHttpEvent(KeyValuePair<string, object> e)
@@ -305,7 +327,8 @@ namespace CompanionHost
             masterDetail.IsPresented = true;
             _screen = new ScreenText(this);
             _screen.Render(_alert);
-            return _screen.ChooseRow(title);
+            var message = _screen.ChooseRow(title);
+            return message == "" ? message : _screen.Tap(title, 1);
         }
 
         string Push(string json)
