@@ -105,6 +105,8 @@ namespace CSCompanion
                 }
                 else
                 {
+                    // The user can correct the message and send it again.
+                    submitted = false;
                     DisplayAlert(AlertResources.Message_Header,
                         AlertResources.Message_Parameters_Invalid,
                         AlertResources.Label_Ok);

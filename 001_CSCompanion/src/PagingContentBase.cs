@@ -47,14 +47,14 @@ namespace CSCompanion
         {
             PageViewModel.SetNextPageset();
             // After moving the pageset, the page at the new pointer is requested, for example the
-            // first page of the next set.
-            OnPage(PageViewModel.CurrentPagesetPointer.ToString());
+            // first page of the next set; the pointer is 0-based and page numbers start at 1.
+            OnPage((PageViewModel.CurrentPagesetPointer + 1).ToString());
         }
 
         protected virtual void OnPrevPageset(object sender, EventArgs args)
         {
             PageViewModel.SetPrevPageset();
-            OnPage(PageViewModel.CurrentPagesetPointer.ToString());
+            OnPage((PageViewModel.CurrentPagesetPointer + 1).ToString());
         }
         #endregion Overrides with Hooks
     }

@@ -37,7 +37,7 @@ namespace CSCompanion
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
-			MessagingCenter.Unsubscribe<MessageManager, CSPagedModel<Message>>(this, "SuccessfulMessagesResult");
+			MessagingCenter.Unsubscribe<MessageManager, List<MessageRecipient>>(this, "SuccessfulMessageRecipientResult");
 		}
 
 		protected override void OnAppearing ()

@@ -83,10 +83,9 @@ namespace CSCore
 
 				if(functionName.Equals("GetUnreadMessages"))
 				{
-					// The badge counts only the messages on the first page, not the total unread.
-					// With a page size of 20 and 45 unread, the badge shows 20. A null page gives
-					// 0.
-					var unreadCount = pm.CurrentPage != null ? pm.CurrentPage.Count() : 0;
+					// The badge counts every unread message, as the paging header totals them, not
+					// only those on the first page.
+					var unreadCount = pm.TotalMessages;
 					MessagingCenter.Send(new MenuCountSender(CSMenuItemId.Messages), "UpdateMenuCount", unreadCount);
 				}
 

@@ -126,8 +126,8 @@ namespace CompanionHost
         }
 
         /// <summary>
-        /// Waits until the app is idle: no UI work queued, no request in flight, and the visible
-        /// page has been told it appeared.
+        /// Waits until the app is idle: no UI work queued, no request in flight, no work waiting
+        /// for a thread, a moment of quiet, and the visible page told it appeared.
         /// </summary>
         public void Settle(int timeoutMilliseconds = 20000)
         {
@@ -136,7 +136,8 @@ namespace CompanionHost
             {
                 Thread.Sleep(20);
                 var last = Ui.LastActivity > s_lastHttpActivity ? Ui.LastActivity : s_lastHttpActivity;
-                if (Ui.Busy || Volatile.Read(ref s_httpInFlight) > 0 || DateTime.UtcNow - last < TimeSpan.FromMilliseconds(150))
+                if (Ui.Busy || Volatile.Read(ref s_httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0
+                    || DateTime.UtcNow - last < TimeSpan.FromMilliseconds(200))
                     continue;
                 if (!Ui.Invoke(UpdateAppearing))
                     return;

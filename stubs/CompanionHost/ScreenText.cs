@@ -324,6 +324,7 @@ namespace CompanionHost
             return candidates.FirstOrDefault(t => string.Equals(t.Id, key, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(t => string.Equals(t.Name, key, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(t => string.Equals(t.Text, key, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.FirstOrDefault(t => t.Text != null && t.Text.Split(" | ").Any(part => string.Equals(part.Trim(), key, StringComparison.OrdinalIgnoreCase)))
                 ?? candidates.FirstOrDefault(t => t.Text != null && t.Text.IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 

@@ -65,6 +65,7 @@ namespace TeltaLorServer
 
             ShellRoutes.Map(app, state);
             ContactRoutes.Map(app, state);
+            MessageRoutes.Map(app, state);
             return app;
         }
     }

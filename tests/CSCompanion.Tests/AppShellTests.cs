@@ -171,7 +171,7 @@ namespace CSCompanion.Tests
             using (var stand = Stand.Start())
             {
                 var screen = stand.Login("nurse", "Passw0rd1");
-                Assert.Contains("Messages | 7", screen);
+                Assert.Contains("Messages | 23", screen);
 
                 stand.Run("open Select Cart");
                 Visible<CartsPage>(stand);
