@@ -44,7 +44,7 @@ namespace CSCompanion
             // The unsubscribe signatures must match the subscribe ones exactly, including the
             // payload type, or the handlers stay registered.
             MessagingCenter.Unsubscribe<OrganizationTaskManager, List<OrganizationTask>>(this, "SuccessfulRequestOrgTaskResult");
-            MessagingCenter.Unsubscribe<OrganizationTaskManager>(this, "UnsuccessfulRequestOrgTaskResult");
+            MessagingCenter.Unsubscribe<OrganizationTaskManager, CSException>(this, "UnsuccessfulRequestOrgTaskResult");
         }
 
         protected override void OnAppearing()
@@ -74,7 +74,7 @@ namespace CSCompanion
                 });
             });
 
-            MessagingCenter.Subscribe<OrganizationTaskManager>(this, "UnsuccessfulRequestOrgTaskResult", (sender) =>
+            MessagingCenter.Subscribe<OrganizationTaskManager, CSException>(this, "UnsuccessfulRequestOrgTaskResult", (sender, exception) =>
             {
                 _vmTasks.IsRefreshing = false;
                 // A failed request sends the user back to the main page.

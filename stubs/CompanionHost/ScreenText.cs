@@ -207,7 +207,7 @@ namespace CompanionHost
         {
             var label = !string.IsNullOrEmpty(placeholder) ? placeholder : NameOf(input) ?? "text";
             var shown = password ? new string('*', (text ?? "").Length) : text ?? "";
-            return "[" + Register('e', input, NameOf(input), placeholder) + "] " + label + ": \"" + shown + "\"" + Disabled(input);
+            return "[" + Register('e', input, NameOf(input), label) + "] " + label + ": \"" + shown + "\"" + Disabled(input);
         }
 
         static string ImageName(ImageSource source)

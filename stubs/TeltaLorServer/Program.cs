@@ -66,6 +66,7 @@ namespace TeltaLorServer
             ShellRoutes.Map(app, state);
             ContactRoutes.Map(app, state);
             MessageRoutes.Map(app, state);
+            TaskRoutes.Map(app, state);
             return app;
         }
     }

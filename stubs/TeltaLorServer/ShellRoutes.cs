@@ -73,7 +73,7 @@ namespace TeltaLorServer
                 {
                     ["Messages"] = state.Records("Messages").Count(m => (string)m["Owner"] == me && (string)m["Folder"] == "Unread"),
                     ["Notifications"] = state.Records("UserNotifications").Count(n => !(bool)n["Acknowledged"]),
-                    ["Tasks"] = state.Records("OrganizationTasks").Count(t => !(bool)t["IsClosed"] && string.Equals((string)t["AssignedUserId"], me, StringComparison.OrdinalIgnoreCase)),
+                    ["Tasks"] = state.Records("OrganizationTasks").Count(t => !(bool)t["IsClosed"]),
                     ["Residents"] = state.Records("Residents").Count(),
                     ["PatientTasks"] = state.Records("PatientTasks").Count(t => !(bool)t["IsCompleted"]),
                     ["FacilityUsers"] = state.Records("Users").Count()
