@@ -91,7 +91,7 @@ namespace CSCompanion
             else
             {
                 DisplayAlert(AlertResources.Application_Title,
-                    AlertResources.Chart_Note_Invalid,
+                    string.Format(AlertResources.Chart_Note_Invalid, _vmChartNoteEdit.MissingField),
                     AlertResources.Label_Ok);
             }
         }

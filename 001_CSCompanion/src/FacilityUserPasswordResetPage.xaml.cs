@@ -48,7 +48,7 @@ namespace CSCompanion
 			base.OnDisappearing();
 			MessagingCenter.Unsubscribe<FacilityUserManager, string> (this,
 				"SuccessfulPasswordReset");
-			MessagingCenter.Unsubscribe<FacilityUserManager, string> (this,
+			MessagingCenter.Unsubscribe<FacilityUserManager> (this,
 				"UnsuccessfulPasswordReset");
 		}
 

@@ -50,6 +50,7 @@ namespace CSCompanion
 		{
 			base.OnDisappearing();
 			MessagingCenter.Unsubscribe<ResidentManager, ResidentDetail>(this, "SuccessfulResidentResult");
+			MessagingCenter.Unsubscribe<ResidentManager>(this, "UnsuccessfulResidentResult");
 		}
 
 		/// <summary>
@@ -114,9 +115,9 @@ namespace CSCompanion
 				Device.BeginInvokeOnMainThread(() =>
 				 {
 					_vmResidentDetail.ApplyResidentDetail(arg);
-					// Adding the recognizer on each successful result can attach it again when the
-					// detail is reloaded.
-					if (tapGestureRecognizer != null)
+					// The recognizer is attached once, however often the detail is reloaded, so one
+					// tap takes one photo.
+					if (tapGestureRecognizer != null && !residentPhoto.GestureRecognizers.Contains(tapGestureRecognizer))
 						residentPhoto.GestureRecognizers.Add(tapGestureRecognizer);
 				});
 			}); 
@@ -137,7 +138,9 @@ namespace CSCompanion
 		/// </summary>
 		void SubscribeToUpdatePhotoResult()
 		{
-			
+			// An earlier upload's subscriptions go first, so each result is handled once.
+			MessagingCenter.Unsubscribe<ResidentManager>(this, "UpdateResidentPhotoResultOk");
+			MessagingCenter.Unsubscribe<ResidentManager>(this, "UpdateResidentPhotoResultNotOk");
 			MessagingCenter.Subscribe<ResidentManager>(this, "UpdateResidentPhotoResultOk", (sender) =>
 			{
 				Device.BeginInvokeOnMainThread(async () =>

@@ -138,6 +138,22 @@ namespace CSCompanion
         public DateTime NewChartNoteMaxDate { get { return DateTime.Now; } }
         public ChartNote Raw { get { return _chartNote; } }
 
+        /// <summary>
+        /// The first field that ModelIsValidForSaving finds missing, named for the user; null when
+        /// none is.
+        /// </summary>
+        public string MissingField
+        {
+            get
+            {
+                if (String.IsNullOrEmpty(_chartNote.Note))
+                    return "Note";
+                if (!_chartNote.EventDateTime.HasValue)
+                    return "Event date";
+                return _chartNote.CategoryId == Guid.Empty ? "Category" : null;
+            }
+        }
+
         public bool ModelIsValidForSaving()
         {
             bool result = true;

@@ -44,7 +44,7 @@ namespace CSCore
          }
          catch (System.Exception ex)
          {
-            MessagingCenter.Send<ChartNotesManager, System.Exception>(this, "InternalException", ex);
+            MessagingCenter.Send<ChartNotesManager, CSException>(this, "InternalException", new CSException("RequestChartNoteCategories", ex));
          }
       }
 
@@ -60,7 +60,7 @@ namespace CSCore
          }
          catch (System.Exception ex)
          {
-            MessagingCenter.Send<ChartNotesManager, System.Exception>(this, "InternalException", ex);
+            MessagingCenter.Send<ChartNotesManager, CSException>(this, "InternalException", new CSException("RequestChartNotes", ex));
          }
       }
 
@@ -76,7 +76,7 @@ namespace CSCore
          }
          catch (System.Exception ex)
          {
-            MessagingCenter.Send<ChartNotesManager, System.Exception>(this, "InternalException", ex);
+            MessagingCenter.Send<ChartNotesManager, CSException>(this, "InternalException", new CSException("CreateChartNote", ex));
          }
       }
 
@@ -92,7 +92,7 @@ namespace CSCore
          }
          catch (System.Exception ex)
          {
-            MessagingCenter.Send<ChartNotesManager, System.Exception>(this, "InternalException", ex);
+            MessagingCenter.Send<ChartNotesManager, CSException>(this, "InternalException", new CSException("UpdateChartNote", ex));
          }
       }
 

@@ -83,12 +83,12 @@ namespace CompanionHost
     }
 
     /// <summary>
-    /// Sounds are printed, as the phone would play them once.
+    /// Sounds are printed on the phone's output, as the phone would play them once.
     /// </summary>
     public sealed class PrintedSound : ICSSound
     {
-        public void PlayAlarm() => Console.WriteLine("(the phone plays the alarm sound)");
-        public void PlayNotification() => Console.WriteLine("(the phone plays the notification sound)");
+        public void PlayAlarm() => Phone.Current.Out.WriteLine("(the phone plays the alarm sound)");
+        public void PlayNotification() => Phone.Current.Out.WriteLine("(the phone plays the notification sound)");
     }
 
     /// <summary>

@@ -24,7 +24,7 @@ namespace TeltaLorServer
             using (var reader = new StreamReader(request.Body))
             {
                 var text = await reader.ReadToEndAsync();
-                return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
+                return string.IsNullOrWhiteSpace(text) ? new JObject() : ServerState.Parse(text);
             }
         }
 

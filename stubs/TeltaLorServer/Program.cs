@@ -46,6 +46,7 @@ namespace TeltaLorServer
                 await gate.WaitAsync();
                 try
                 {
+                    state.Requests.Add(context.Request.Method + " " + context.Request.Path);
                     var isLogin = context.Request.Path.Equals("/api/login", StringComparison.OrdinalIgnoreCase);
                     var user = state.UserForToken(context.Request.Cookies[".ASPXAUTH"]);
                     if (!isLogin && user == null)
@@ -67,6 +68,7 @@ namespace TeltaLorServer
             ContactRoutes.Map(app, state);
             MessageRoutes.Map(app, state);
             TaskRoutes.Map(app, state);
+            ResidentRoutes.Map(app, state);
             return app;
         }
     }

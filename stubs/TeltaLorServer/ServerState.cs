@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace TeltaLorServer
@@ -19,6 +20,7 @@ namespace TeltaLorServer
         public TimeZoneInfo Zone { get; }
         public List<JObject> LoggedEvents { get; } = new List<JObject>();
         public List<JObject> PushTokens { get; } = new List<JObject>();
+        public List<string> Requests { get; } = new List<string>();
 
         ServerState(JObject data)
         {
@@ -26,7 +28,16 @@ namespace TeltaLorServer
             Zone = TimeZoneInfo.FindSystemTimeZoneById((string)Facility["TimezoneCode"]);
         }
 
-        public static ServerState Load(string seedFile) => new ServerState(JObject.Parse(File.ReadAllText(seedFile)));
+        public static ServerState Load(string seedFile) => new ServerState(Parse(File.ReadAllText(seedFile)));
+
+        /// <summary>
+        /// Dates stay the strings they travel as, so they sort and come back unchanged.
+        /// </summary>
+        public static JObject Parse(string json)
+        {
+            using (var reader = new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None })
+                return JObject.Load(reader);
+        }
 
         public JObject Facility => (JObject)Data["Facility"];
 

@@ -12,7 +12,7 @@ namespace TeltaLorServer
 {
     public static class ShellRoutes
     {
-        const string ComplexityRule = "The password must be at least 8 characters long and contain a letter and a digit.";
+        internal const string ComplexityRule = "The password must be at least 8 characters long and contain a letter and a digit.";
 
         public static void Map(WebApplication app, ServerState state)
         {
@@ -75,7 +75,7 @@ namespace TeltaLorServer
                     ["Notifications"] = state.Records("UserNotifications").Count(n => !(bool)n["Acknowledged"]),
                     ["Tasks"] = state.Records("OrganizationTasks").Count(t => !(bool)t["IsClosed"]),
                     ["Residents"] = state.Records("Residents").Count(),
-                    ["PatientTasks"] = state.Records("PatientTasks").Count(t => !(bool)t["IsCompleted"]),
+                    ["PatientTasks"] = state.Records("PatientTasks").Count(t => !(bool)t["IsComplete"]),
                     ["FacilityUsers"] = state.Records("Users").Count()
                 });
             });
@@ -123,7 +123,7 @@ namespace TeltaLorServer
             });
         }
 
-        static bool IsComplex(string password) =>
+        internal static bool IsComplex(string password) =>
             password != null && password.Length >= 8 && Regex.IsMatch(password, "[A-Za-z]") && Regex.IsMatch(password, "[0-9]");
 
         /// <summary>

@@ -1,0 +1,200 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CSCompanion.Tests
+{
+    /// <summary>
+    /// Residents, their photos, tasks and chart notes, and the facility's users, on the stand-in
+    /// phone and server.
+    /// </summary>
+    [Collection("loopback")]
+    public class ResidentTests
+    {
+        const string Alvarez = "9e5d0000-0000-4000-8000-000000000001";
+
+        static Stand LoggedIn()
+        {
+            var stand = Stand.Start();
+            stand.Login("nurse", "Passw0rd1");
+            return stand;
+        }
+
+        static JObject Record(Stand stand, string list, string key, string id) => stand.State.Find(list, key, id);
+
+        [Fact]
+        public void TheResidentsListIsSearchedByName()
+        {
+            using (var stand = LoggedIn())
+            {
+                var screen = stand.Run("open Residents");
+                Assert.Contains("Alvarez, Rosa | Rm:3", screen);
+                Assert.Contains("Okafor, Peggy | Rm:11", screen);
+
+                screen = stand.Run("type Search ch");
+
+                Assert.Contains("Chen, Wei", screen);
+                Assert.DoesNotContain("Alvarez", screen);
+            }
+        }
+
+        [Fact]
+        public void AResidentOpensWithTheDetailsFromTheServer()
+        {
+            using (var stand = LoggedIn())
+            {
+                var screen = stand.Run("open Residents", "row Alvarez");
+
+                Assert.IsType<ResidentDetailPage>(stand.Phone.VisibleLeaf());
+                Assert.Contains("Low sodium", screen);
+                Assert.Contains("Penicillin", screen);
+                Assert.Contains("(image picture)", screen);
+            }
+        }
+
+        [Fact]
+        public void ATakenPhotoIsKeptOnceAndShownOnTheListAndDetail()
+        {
+            var photo = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAIAAACQkWg2AAAAFklEQVR42mOI6jlBEmIY1TCqYfhqAAArnq4QbIHYuAAAAABJRU5ErkJggg=="));
+            Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", photo);
+            try
+            {
+                using (var stand = LoggedIn())
+                {
+                    stand.Run("open Residents", "row Chen", "tap Chart Notes", "back");
+
+                    var screen = stand.Run("tap residentPhoto");
+
+                    Assert.Equal(1, stand.State.Requests.Count(r => r == "PUT /api/core/patientphoto"));
+                    Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo)), (string)Record(stand, "Residents", "PatientGuid", "9e5d0000-0000-4000-8000-000000000002")["PhotoBase64"]);
+                    Assert.Contains("(icon picture) | Chen, Wei", screen);
+                    Assert.Contains("(image picture)", stand.Run("row Chen"));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", null);
+            }
+        }
+
+        [Fact]
+        public void AResidentsTasksListOnlyTheOpenOnes()
+        {
+            using (var stand = LoggedIn())
+            {
+                stand.State.Find("PatientTasks", "Id", "5a7c0000-0000-4000-8000-000000000001")["IsComplete"] = true;
+
+                var screen = stand.Run("open Residents", "row Alvarez", "tap Tasks");
+
+                Assert.Contains("PRN follow-up", screen);
+                Assert.DoesNotContain("Blood pressure", screen);
+            }
+        }
+
+        [Fact]
+        public void TheFacilitysResidentTasksFollowTheSelectedCart()
+        {
+            using (var stand = LoggedIn())
+            {
+                var screen = stand.Run("open Resident Tasks");
+                Assert.Contains("Filter: All Carts", screen);
+                Assert.Contains("Chen, Wei | Walk assist", screen);
+
+                screen = stand.Run("open Select Cart", "row West Wing", "open Resident Tasks");
+
+                Assert.Contains("Filter: West Wing Med Cart", screen);
+                Assert.Contains("Patel, Arjun | Blood sugar", screen);
+                Assert.DoesNotContain("Walk assist", screen);
+            }
+        }
+
+        [Fact]
+        public void APrnFollowUpNeedsAResultBeforeItIsCompleted()
+        {
+            using (var stand = LoggedIn())
+            {
+                stand.Run("open Residents", "row Alvarez", "tap Tasks", "row PRN follow-up");
+                Assert.Contains(AlertResources.No_Results_PatientTask, stand.Run("tap Complete"));
+
+                var screen = stand.Run("answer OK", "pick p1 Partially effective", "tap Complete");
+
+                Assert.DoesNotContain("PRN follow-up", screen);
+                var task = Record(stand, "PatientTasks", "Id", "5a7c0000-0000-4000-8000-000000000002");
+                Assert.True((bool)task["IsComplete"]);
+                Assert.Equal("Partially effective", (string)task["CompletedResults"]);
+                Assert.Equal("Nina Hart", (string)task["CompletedBy"]);
+            }
+        }
+
+        [Fact]
+        public void AResidentsChartNotesListAndOpen()
+        {
+            using (var stand = LoggedIn())
+            {
+                var screen = stand.Run("open Residents", "row Alvarez", "tap Chart Notes");
+                Assert.Contains("Ate all of breakfast.", screen);
+
+                screen = stand.Run("row breakfast");
+
+                Assert.IsType<ChartNotePage>(stand.Phone.VisibleLeaf());
+                Assert.Contains("Alan Price", screen);
+            }
+        }
+
+        [Fact]
+        public void AChartNoteIsAddedWithItsCategoryAndTimeOnlyWithText()
+        {
+            using (var stand = LoggedIn())
+            {
+                stand.Run("open Residents", "row Alvarez", "tap Chart Notes", "tap Add Note");
+                Assert.Contains("Note field is required.", stand.Run("tap Save"));
+
+                var screen = stand.Run("answer OK", "pick p1 Social", "type e1 Enjoyed the music program.", "date d1 2026-12-13", "time h1 00:30", "tap Save");
+
+                Assert.Contains("Enjoyed the music program.", screen);
+                var note = stand.State.Records("ChartNotes").Single(n => (string)n["Note"] == "Enjoyed the music program.");
+                Assert.Equal("Social", (string)note["CategoryTitle"]);
+                Assert.Equal("2026-12-13T00:30:00", (string)note["EventDateTime"]);
+                Assert.Equal(Alvarez, (string)note["PatientGUID"]);
+                Assert.Equal("Nina Hart", (string)note["ContactName"]);
+            }
+        }
+
+        [Fact]
+        public void AnEditedChartNoteShowsItsChangeInTheList()
+        {
+            using (var stand = LoggedIn())
+            {
+                stand.Run("open Residents", "row Alvarez", "tap Chart Notes", "row breakfast", "tap Edit");
+
+                var screen = stand.Run("type e1 Ate half of breakfast.", "tap Save");
+
+                Assert.IsType<ChartNotesPage>(stand.Phone.VisibleLeaf());
+                Assert.Contains("Ate half of breakfast.", screen);
+                Assert.True((bool)Record(stand, "ChartNotes", "Id", "c4a7e000-0000-4000-8000-000000000002")["IsModified"]);
+            }
+        }
+
+        [Fact]
+        public void AUsersPasswordIsResetAndThatUserLogsInWithIt()
+        {
+            using (var stand = LoggedIn())
+            {
+                var screen = stand.Run("open Users", "row Price");
+                Assert.Contains("Role:  Aide", screen);
+                stand.Run("tap Reset Password");
+                Assert.Contains(AlertResources.No_New_password, stand.Run("tap Save"));
+
+                stand.Run("answer OK", "type e1 NewAide2026", "tap Save");
+                Assert.IsType<FacilityUserDetailPage>(stand.Phone.VisibleLeaf());
+
+                stand.Run("menu", "tap Logout");
+                stand.Login("aide", "NewAide2026");
+                Assert.IsType<CSMasterDetailPage>(stand.Phone.App.MainPage);
+            }
+        }
+    }
+}
