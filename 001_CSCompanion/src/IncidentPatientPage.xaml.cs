@@ -61,6 +61,7 @@ namespace CSCompanion
         {
             if (!_saving)
             {
+                _saving = true;
                 // Subscribing before sending ensures the update result handler is in place when
                 // the manager replies.
                 SubscribeToUpdateAffectedResident();

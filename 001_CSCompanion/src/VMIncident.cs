@@ -177,6 +177,9 @@ namespace CSCompanion
             if(incidentTypes != null && incidentTypes.Count > 0)
             {
                 _incidentTypes = incidentTypes;
+                // A detail that arrived first gets its type label now.
+                if (_incidentDetail != null)
+                    ApplyIncidentDetailToViewModel(_incidentDetail);
             }
         }
 
@@ -188,7 +191,7 @@ namespace CSCompanion
                 _incident = incidentDetail.Incident;
                 _incidentDetail = incidentDetail;
 
-                IncidentType type = _incidentTypes.Where(it => it.Name == _incident.IncidentType).FirstOrDefault();
+                IncidentType type = _incidentTypes?.Where(it => it.Name == _incident.IncidentType).FirstOrDefault();
                 // Without a matching type name, the previous label is kept.
                 if(type != null)
                 {

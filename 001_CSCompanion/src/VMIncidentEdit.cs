@@ -226,7 +226,9 @@ namespace CSCompanion
             {
                 _incident = incident;
                 var ui = SecurityManager.UserInfo;
-                _reportedByName = ui.FullName;
+                // An incident saved without a chosen reporter is reported by the current user.
+                if (string.IsNullOrEmpty(_reportedByName))
+                    _reportedByName = ui.FullName;
                 this.State = IncidentState.Edit;
                 this.IsEdit = true;
                 this.IsNew = false;
@@ -243,11 +245,14 @@ namespace CSCompanion
         {
             if (incidentTypes != null && incidentTypes.Count > 0)
             {
-                // Types are added sorted by name; calling this again appends duplicates.
-                foreach (IncidentType it in incidentTypes.OrderBy(t => t.Name))
+                // Types are added sorted by name, once: the page asks for them each time it appears.
+                if (IncidentTypes.Count == 0)
                 {
-                    VMIncidentType viewModel = new VMIncidentType(it);
-                    IncidentTypes.Add(viewModel);
+                    foreach (IncidentType it in incidentTypes.OrderBy(t => t.Name))
+                    {
+                        VMIncidentType viewModel = new VMIncidentType(it);
+                        IncidentTypes.Add(viewModel);
+                    }
                 }
 
                 // Preselects the incident's current type when a matching name exists.

@@ -69,6 +69,8 @@ namespace TeltaLorServer
             MessageRoutes.Map(app, state);
             TaskRoutes.Map(app, state);
             ResidentRoutes.Map(app, state);
+            IncidentRoutes.Map(app, state);
+            DocumentRoutes.Map(app, state);
             return app;
         }
     }
