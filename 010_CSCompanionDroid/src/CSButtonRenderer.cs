@@ -4,6 +4,9 @@ using Android.Graphics;
 using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using TextAlignment = Xamarin.Forms.TextAlignment;
+
+[assembly: ExportRenderer(typeof(CSCompanion.CSButton), typeof(CSCompanion.Droid.CSButtonRenderer))]
 
 namespace CSCompanion.Droid
 {

@@ -2,6 +2,8 @@ using System;
 using Android.Content;
 using CSCore;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CSCompanion.Droid.CSCacheManager_Droid))]
+
 namespace CSCompanion.Droid
 {
     public class CSCacheManager_Droid : ICacheManager

@@ -6,6 +6,8 @@ using CSCore;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CSCompanion.Droid.CSCamera_Droid))]
+
 namespace CSCompanion.Droid
 {
     public class CSCamera_Droid : ICSCamera

@@ -6,6 +6,8 @@ using Java.Lang;
 using Android.Telephony;
 using Android.Provider;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CSCompanion.Droid.CSDeviceInfo_Droid))]
+
 namespace CSCompanion.Droid
 {
 	public class CSDeviceInfo_Droid : IDeviceInfo

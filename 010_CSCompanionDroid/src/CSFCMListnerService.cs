@@ -4,7 +4,6 @@ using Android.Media;
 using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.App;
-using CSCore.Lib;
 using Firebase.Messaging;
 
 namespace CSCompanion.Droid

@@ -3,6 +3,8 @@ using Xamarin.Forms.Platform.Android.AppCompat;
 using Android.Widget;
 using Android.Runtime;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CSCompanion.CSMasterDetailPage), typeof(CSCompanion.Droid.CSMasterDetailPageRenderer))]
+
 namespace CSCompanion.Droid
 {
     public class CSMasterDetailPageRenderer : MasterDetailPageRenderer

@@ -5,6 +5,8 @@ using Java.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CSCompanion.CSPdfView), typeof(CSCompanion.Droid.CSPdfView_Droid))]
+
 namespace CSCompanion.Droid
 {
     /// <summary>

@@ -5,6 +5,8 @@ using Android.App;
 using Android.Content;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CSCompanion.Droid.CSPushNotification_Droid))]
+
 namespace CSCompanion.Droid
 {
     [Service, IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]

@@ -3,6 +3,8 @@ using Android.App;
 using Android.OS;
 using Android.Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CSCompanion.Droid.CSSound_Droid))]
+
 namespace CSCompanion.Droid
 {
 	public class CSSound_Droid : CSCore.ICSSound

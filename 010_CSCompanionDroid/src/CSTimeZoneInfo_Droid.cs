@@ -5,6 +5,8 @@ using Android.Content;
 using Android.Hardware;
 using Android.Util;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CSCompanion.Droid.CSTimeZoneInfo_Droid))]
+
 namespace CSCompanion.Droid
 {
     public class CSTimeZoneInfo_Droid : ICSTimeZoneInfo

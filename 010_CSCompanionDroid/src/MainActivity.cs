@@ -53,8 +53,8 @@ namespace CSCompanion.Droid
 			GlobalActivity = this;
 
 			// The layout resources must be assigned before base.OnCreate, which inflates them.
-			base.TabLayoutResource = Resource.Layout.Tabbar;
-			base.ToolbarResource = Resource.Layout.Toolbar;
+			TabLayoutResource = Resource.Layout.Tabbar;
+			ToolbarResource = Resource.Layout.Toolbar;
             base.OnCreate(savedInstanceState);
 			// The handler is added with +=, so if OnCreate runs again for a new instance, another
 			// copy is attached to the process-wide callback.
@@ -85,7 +85,7 @@ namespace CSCompanion.Droid
 			Boolean playServicesAvailable = false;
 			// Any result other than Success counts as unavailable, including errors the user could
 			// fix by updating Play Services.
-			int resultCode = GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(Application.Context);
+			int resultCode = GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(Android.App.Application.Context);
 			if (resultCode != ConnectionResult.Success)
 			{
 				string status = "";
@@ -149,7 +149,7 @@ namespace CSCompanion.Droid
 				} catch (Exception e)
 				{
 					CSException err = new CSException(e.Message);
-					MessagingCenter.Send<MainActivity, CSException>(this, "InternalException", err);
+					MessagingCenter.Send(new DefaultMessagingCenterSender(), "InternalException", err);
 				}
 			}
 		}
