@@ -138,9 +138,15 @@ namespace CSCompanion
         public DateTime NewChartNoteMaxDate { get { return DateTime.Now; } }
         public ChartNote Raw { get { return _chartNote; } }
 
+        public bool ModelIsValidForSaving()
+        {
+            return MissingField == null;
+        }
+
         /// <summary>
-        /// The first field that ModelIsValidForSaving finds missing, named for the user; null when
-        /// none is.
+        /// The first field a save needs and lacks, named for the user; null when none is. A note
+        /// saves only when it has text, an observed time and a category; new notes start with
+        /// Guid.Empty and fail until a category is picked.
         /// </summary>
         public string MissingField
         {
@@ -152,29 +158,6 @@ namespace CSCompanion
                     return "Event date";
                 return _chartNote.CategoryId == Guid.Empty ? "Category" : null;
             }
-        }
-
-        public bool ModelIsValidForSaving()
-        {
-            bool result = true;
-
-            // A note saves only when it has text, an observed time and a category; new notes start
-            // with Guid.Empty and fail until a category is picked.
-            if (String.IsNullOrEmpty(_chartNote.Note))
-            {
-                result = false;
-            }
-            else if (!_chartNote.EventDateTime.HasValue)
-            {
-                result = false;
-            }
-            else if (_chartNote.CategoryId == Guid.Empty)
-            {
-                //new notes have Guid.Empty
-                result = false;
-            }
-
-            return result;
         }
 
         private void SetupEventDateTime()

@@ -206,8 +206,6 @@ namespace CompanionHost
             });
         }
 
-        public bool AlertShown => _alert != null;
-
         /// <summary>
         /// Runs one user command, lets the app settle and returns the screen.
         /// </summary>
@@ -229,6 +227,7 @@ namespace CompanionHost
             var verb = parts[0].ToLowerInvariant();
             var target = parts.Length > 1 ? parts[1] : null;
             var rest = parts.Length > 2 ? parts[2] : "";
+            var argument = command.Substring(parts[0].Length).Trim();
 
             if (_alert != null && verb != "answer" && verb != "back" && verb != "show" && verb != "help")
                 return "An alert is open: answer it first (answer <button>).";
@@ -237,21 +236,21 @@ namespace CompanionHost
             {
                 case "show": return "";
                 case "help": return Help;
-                case "answer": return Answer(command.Substring(verb.Length).Trim());
+                case "answer": return Answer(argument);
                 case "back": return Back();
                 case "menu": return ShowMenu();
-                case "open": return Open(command.Substring(verb.Length).Trim());
+                case "open": return Open(argument);
                 case "sleep": App.SendSleep(); return "(the app went to sleep)";
                 case "resume": App.SendResume(); return "(the app resumed)";
-                case "push": return Push(command.Substring(verb.Length).Trim());
+                case "push": return Push(argument);
                 case "type": return _screen.Type(target, parts.Length > 2 ? rest : "");
-                case "tap": return _screen.Tap(command.Substring(verb.Length).Trim(), 1);
-                case "doubletap": return _screen.Tap(command.Substring(verb.Length).Trim(), 2);
+                case "tap": return _screen.Tap(argument, 1);
+                case "doubletap": return _screen.Tap(argument, 2);
                 case "toggle": return _screen.Toggle(target);
                 case "pick": return _screen.Pick(target, rest);
                 case "date": return _screen.SetDate(target, rest);
                 case "time": return _screen.SetTime(target, rest);
-                case "row": return _screen.ChooseRow(command.Substring(verb.Length).Trim());
+                case "row": return _screen.ChooseRow(argument);
                 case "action": return _screen.RowAction(target, rest);
                 default: return "Unknown command: " + verb + ". Type help.";
             }

@@ -15,7 +15,6 @@ namespace TeltaLorServer
     {
         readonly Dictionary<string, string> _tokens = new Dictionary<string, string>(StringComparer.Ordinal);
 
-        public object Lock { get; } = new object();
         public JObject Data { get; }
         public TimeZoneInfo Zone { get; }
         public List<JObject> LoggedEvents { get; } = new List<JObject>();

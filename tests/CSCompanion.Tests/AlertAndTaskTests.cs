@@ -14,19 +14,12 @@ namespace CSCompanion.Tests
     {
         const string Nurse = "5b7f9e10-2222-4c1d-8e2f-000000000101";
 
-        static Stand LoggedIn()
-        {
-            var stand = Stand.Start();
-            stand.Login("nurse", "Passw0rd1");
-            return stand;
-        }
-
         static JObject Record(Stand stand, string list, string id) => stand.State.Find(list, "Id", id);
 
         [Fact]
         public void TheAlertsListPagesThroughTheOpenAlerts()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Alerts");
                 Assert.Contains("Oxygen concentrator service", screen);
@@ -41,7 +34,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void AcknowledgingAnAlertRecordsWhoAndLeavesTheList()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Alerts", "row Oxygen concentrator");
 
@@ -57,7 +50,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void AnAlertAcknowledgedWithACommentKeepsTheComment()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Alerts", "row Blood sugar", "tap Acknowledge with Comment", "type e1 Called the doctor.");
 
@@ -71,7 +64,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void TaskFoldersListMyTasksAndAllTasks()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Facility Tasks", "row My Tasks");
                 Assert.Contains("Refrigerator temperature", screen);
@@ -86,7 +79,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void ATaskIsAssignedToAnotherUser()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Facility Tasks", "row All Tasks", "row Linen stock", "tap Assign", "row Diaz");
 
@@ -100,7 +93,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void CompletingATaskChecksItsDataThenClosesIt()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Facility Tasks", "row My Tasks", "row Refrigerator temperature", "tap Complete");
 
@@ -119,7 +112,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void ATaskClosedAsNotCompletedRecordsTheException()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Facility Tasks", "row All Tasks", "row Emergency kit", "tap Not Complete");
                 Assert.Contains(AlertResources.Task_Needs_Exception, stand.Run("tap Save"));
@@ -136,7 +129,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void APushOpensItsItemAloneAndActingOnItReturnsToTheMenuPage()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Select Cart");
 

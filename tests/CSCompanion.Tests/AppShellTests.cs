@@ -16,12 +16,12 @@ namespace CSCompanion.Tests
     {
         static T Visible<T>(Stand stand) where T : Page => Assert.IsType<T>(stand.Phone.VisibleLeaf());
 
-        static ICacheValue Cache(Stand stand) => new ICacheValue(stand);
+        static CacheFile Cache(Stand stand) => new CacheFile(stand);
 
-        sealed class ICacheValue
+        sealed class CacheFile
         {
             readonly JObject _cache;
-            public ICacheValue(Stand stand) { _cache = JObject.Parse(File.ReadAllText(Path.Combine(stand.DataFolder, "cache.json"))); }
+            public CacheFile(Stand stand) { _cache = JObject.Parse(File.ReadAllText(Path.Combine(stand.DataFolder, "cache.json"))); }
             public string this[string key] => (string)_cache[key];
         }
 

@@ -20,8 +20,7 @@ namespace CSCompanion.Tests
 
         static Stand OnTheFall(params string[] then)
         {
-            var stand = Stand.Start();
-            stand.Login("nurse", "Passw0rd1");
+            var stand = Stand.StartLoggedIn();
             stand.Run("open Incidents", "row Fall in dining room");
             stand.Run(then);
             return stand;
@@ -48,9 +47,8 @@ namespace CSCompanion.Tests
         [Fact]
         public void TheIncidentsListHidesCompletedIncidents()
         {
-            using (var stand = Stand.Start())
+            using (var stand = Stand.StartLoggedIn())
             {
-                stand.Login("nurse", "Passw0rd1");
 
                 var screen = stand.Run("open Incidents");
 
@@ -75,9 +73,8 @@ namespace CSCompanion.Tests
         [Fact]
         public void ANewIncidentNeedsATitleAndKeepsTheChosenReporter()
         {
-            using (var stand = Stand.Start())
+            using (var stand = Stand.StartLoggedIn())
             {
-                stand.Login("nurse", "Passw0rd1");
                 stand.Run("open Incidents", "tap New Incident");
                 Assert.Contains(AlertResources.Invalid_Incident_Model, stand.Run("tap Save"));
 
@@ -110,9 +107,8 @@ namespace CSCompanion.Tests
         [Fact]
         public void DeletingAnIncidentThroughTheManagerRemovesIt()
         {
-            using (var stand = Stand.Start())
+            using (var stand = Stand.StartLoggedIn())
             {
-                stand.Login("nurse", "Passw0rd1");
 
                 Assert.True(SendToIncidentManager<TeltaLor.Incidents.Models.ViewModels.Incident>(stand, "DeleteIncident", Guid.Parse(Fall), "SuccessfulDeleteIncidentResult"));
 
@@ -234,9 +230,8 @@ namespace CSCompanion.Tests
         [Fact]
         public void RemovingAWitnessStatementThroughTheManagerDeletesIt()
         {
-            using (var stand = Stand.Start())
+            using (var stand = Stand.StartLoggedIn())
             {
-                stand.Login("nurse", "Passw0rd1");
 
                 Assert.True(SendToIncidentManager<TeltaLor.Incidents.Models.ViewModels.IncidentWitness>(stand, "RemoveWitnessStatementToIncident", Guid.Parse("1c1d0000-4444-4000-8000-000000000001"), "SuccessfulRemoveWitnessStatementToIncidentResult"));
 
@@ -264,28 +259,19 @@ namespace CSCompanion.Tests
         [Fact]
         public void AttachmentsAreAddedFromTheCameraAndTheAlbum()
         {
-            var photo = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAIAAACQkWg2AAAAFklEQVR42mOI6jlBEmIY1TCqYfhqAAArnq4QbIHYuAAAAABJRU5ErkJggg=="));
-            Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", photo);
-            try
+            using (var photo = new Stand.CameraPhoto())
+            using (var stand = OnTheFall("tap Attachments"))
             {
-                using (var stand = OnTheFall("tap Attachments"))
-                {
-                    stand.Run("tap Add Attachment", "tap Camera", "type Title Knee photo", "pick p1 Photo", "type text Left knee after the fall", "tap Save");
-                    var screen = stand.Run("tap Add Attachment", "tap Photo Album", "type Title Hallway", "pick p1 Other", "type text Hallway near dining room", "tap Save");
+                stand.Run("tap Add Attachment", "tap Camera", "type Title Knee photo", "pick p1 Photo", "type text Left knee after the fall", "tap Save");
+                var screen = stand.Run("tap Add Attachment", "tap Photo Album", "type Title Hallway", "pick p1 Other", "type text Hallway near dining room", "tap Save");
 
-                    Assert.Contains("Knee photo  Photo", screen);
-                    Assert.Contains("Hallway  Other", screen);
-                    var added = stand.State.Records("Documents").Single(d => (string)d["Title"] == "Hallway");
-                    Assert.Equal(Fall, (string)added["ReferenceId"]);
-                    Assert.Equal("image/png", (string)added["MimeType"]);
-                    Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo)),
-                        (string)stand.State.Find("AttachmentFiles", "AttachmentReferenceId", (string)added["AttachmentReferenceId"])["Content"]);
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", null);
+                Assert.Contains("Knee photo  Photo", screen);
+                Assert.Contains("Hallway  Other", screen);
+                var added = stand.State.Records("Documents").Single(d => (string)d["Title"] == "Hallway");
+                Assert.Equal(Fall, (string)added["ReferenceId"]);
+                Assert.Equal("image/png", (string)added["MimeType"]);
+                Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo.Path)),
+                    (string)stand.State.Find("AttachmentFiles", "AttachmentReferenceId", (string)added["AttachmentReferenceId"])["Content"]);
             }
         }
 

@@ -12,20 +12,13 @@ namespace CSCompanion.Tests
     {
         const string Nurse = "5b7f9e10-2222-4c1d-8e2f-000000000101";
 
-        static Stand LoggedIn()
-        {
-            var stand = Stand.Start();
-            stand.Login("nurse", "Passw0rd1");
-            return stand;
-        }
-
         static JObject[] Mailbox(Stand stand, string contactId, string folder) =>
             stand.State.Records("Messages").Where(m => (string)m["Owner"] == contactId && (string)m["Folder"] == folder).ToArray();
 
         [Fact]
         public void EachFolderListsItsMessages()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Messages");
                 Assert.Contains("Unread", screen);
@@ -44,7 +37,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void PageButtonsAndPageSetsMoveThroughTheUnreadMessages()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Messages", "row Unread");
                 Assert.Contains("[b1] 1  [b2] 2  [b3] 3  [b4] 4  [b5] >", screen);
@@ -64,7 +57,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void MarkingAMessageReadMovesItToRead()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Messages", "row Unread", "row Shift swap");
 
@@ -79,7 +72,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void ANewMessageReachesEachRecipientAndTheSentFolder()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Messages", "row Unread", "tap New Message");
                 var screen = stand.Run("tap Send");
@@ -100,7 +93,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void ReplyReplyAllAndForwardArePrefilled()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Messages", "row Unread", "row Fall in dining room");
                 Assert.DoesNotContain("Reply All", screen);

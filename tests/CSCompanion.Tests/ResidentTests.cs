@@ -15,19 +15,12 @@ namespace CSCompanion.Tests
     {
         const string Alvarez = "9e5d0000-0000-4000-8000-000000000001";
 
-        static Stand LoggedIn()
-        {
-            var stand = Stand.Start();
-            stand.Login("nurse", "Passw0rd1");
-            return stand;
-        }
-
         static JObject Record(Stand stand, string list, string key, string id) => stand.State.Find(list, key, id);
 
         [Fact]
         public void TheResidentsListIsSearchedByName()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Residents");
                 Assert.Contains("Alvarez, Rosa | Rm:3", screen);
@@ -43,7 +36,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void AResidentOpensWithTheDetailsFromTheServer()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Residents", "row Alvarez");
 
@@ -57,33 +50,24 @@ namespace CSCompanion.Tests
         [Fact]
         public void ATakenPhotoIsKeptOnceAndShownOnTheListAndDetail()
         {
-            var photo = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAIAAACQkWg2AAAAFklEQVR42mOI6jlBEmIY1TCqYfhqAAArnq4QbIHYuAAAAABJRU5ErkJggg=="));
-            Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", photo);
-            try
+            using (var photo = new Stand.CameraPhoto())
+            using (var stand = Stand.StartLoggedIn())
             {
-                using (var stand = LoggedIn())
-                {
-                    stand.Run("open Residents", "row Chen", "tap Chart Notes", "back");
+                stand.Run("open Residents", "row Chen", "tap Chart Notes", "back");
 
-                    var screen = stand.Run("tap residentPhoto");
+                var screen = stand.Run("tap residentPhoto");
 
-                    Assert.Equal(1, stand.State.Requests.Count(r => r == "PUT /api/core/patientphoto"));
-                    Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo)), (string)Record(stand, "Residents", "PatientGuid", "9e5d0000-0000-4000-8000-000000000002")["PhotoBase64"]);
-                    Assert.Contains("(icon picture) | Chen, Wei", screen);
-                    Assert.Contains("(image picture)", stand.Run("row Chen"));
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", null);
+                Assert.Equal(1, stand.State.Requests.Count(r => r == "PUT /api/core/patientphoto"));
+                Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo.Path)), (string)Record(stand, "Residents", "PatientGuid", "9e5d0000-0000-4000-8000-000000000002")["PhotoBase64"]);
+                Assert.Contains("(icon picture) | Chen, Wei", screen);
+                Assert.Contains("(image picture)", stand.Run("row Chen"));
             }
         }
 
         [Fact]
         public void AResidentsTasksListOnlyTheOpenOnes()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.State.Find("PatientTasks", "Id", "5a7c0000-0000-4000-8000-000000000001")["IsComplete"] = true;
 
@@ -97,7 +81,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void TheFacilitysResidentTasksFollowTheSelectedCart()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Resident Tasks");
                 Assert.Contains("Filter: All Carts", screen);
@@ -114,7 +98,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void APrnFollowUpNeedsAResultBeforeItIsCompleted()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Residents", "row Alvarez", "tap Tasks", "row PRN follow-up");
                 Assert.Contains(AlertResources.No_Results_PatientTask, stand.Run("tap Complete"));
@@ -132,7 +116,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void AResidentsChartNotesListAndOpen()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Residents", "row Alvarez", "tap Chart Notes");
                 Assert.Contains("Ate all of breakfast.", screen);
@@ -147,7 +131,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void AChartNoteIsAddedWithItsCategoryAndTimeOnlyWithText()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Residents", "row Alvarez", "tap Chart Notes", "tap Add Note");
                 Assert.Contains("Note field is required.", stand.Run("tap Save"));
@@ -166,7 +150,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void AnEditedChartNoteShowsItsChangeInTheList()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 stand.Run("open Residents", "row Alvarez", "tap Chart Notes", "row breakfast", "tap Edit");
 
@@ -181,7 +165,7 @@ namespace CSCompanion.Tests
         [Fact]
         public void AUsersPasswordIsResetAndThatUserLogsInWithIt()
         {
-            using (var stand = LoggedIn())
+            using (var stand = Stand.StartLoggedIn())
             {
                 var screen = stand.Run("open Users", "row Price");
                 Assert.Contains("Role:  Aide", screen);

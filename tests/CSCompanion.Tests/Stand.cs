@@ -19,6 +19,16 @@ namespace CSCompanion.Tests
         public Phone Phone { get; private set; }
         public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "cscompanion-tests", Guid.NewGuid().ToString("N"));
 
+        /// <summary>
+        /// A fresh server and phone, with the nurse logged in on the local server.
+        /// </summary>
+        public static Stand StartLoggedIn()
+        {
+            var stand = Start();
+            stand.Login("nurse", "Passw0rd1");
+            return stand;
+        }
+
         public static Stand Start()
         {
             var stand = new Stand();
@@ -56,5 +66,22 @@ namespace CSCompanion.Tests
             Run("doubletap logo", "row LocalCore", "type Username " + username, "type Password " + password, "tap Login");
 
         public void Dispose() => StopServer();
+
+        /// <summary>
+        /// Points the stand-in camera and album (CSCOMPANION_PHOTO) at a small image until
+        /// disposed; Path is that image's file.
+        /// </summary>
+        public sealed class CameraPhoto : IDisposable
+        {
+            public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+
+            public CameraPhoto()
+            {
+                File.WriteAllBytes(Path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABAAAAAQCAIAAACQkWg2AAAAFklEQVR42mOI6jlBEmIY1TCqYfhqAAArnq4QbIHYuAAAAABJRU5ErkJggg=="));
+                Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", Path);
+            }
+
+            public void Dispose() => Environment.SetEnvironmentVariable("CSCOMPANION_PHOTO", null);
+        }
     }
 }
