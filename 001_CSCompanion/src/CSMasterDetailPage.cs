@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using Xamarin.Forms;
 
@@ -68,7 +69,8 @@ namespace CSCompanion
             menuPage.Reset();
 
             CSCore.ICacheManager cacheManager = DependencyService.Get<CSCore.ICacheManager>();
-            if(cacheManager.Contains("MenuHasBeenChoosen"))
+            // The saved page is restored only when this user's menu holds it.
+            if(cacheManager.Contains("MenuHasBeenChoosen") && menuPage.ListView.ItemsSource.Cast<VMMenuItem>().Any(item => item.Id == cacheManager.GetInt("MenuHasBeenChoosen")))
             {
                 Page thePage = null;
 

@@ -8,6 +8,7 @@ namespace CSCompanion
 	public partial class MessageFoldersPage : ContentPage
 	{
         VMMessageFolders _vmMessageFolders;
+        bool _appeared;
 
         public MessageFoldersPage()
         {
@@ -28,9 +29,17 @@ namespace CSCompanion
                     Navigation.PushAsync(page);
                 }
             };
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (_appeared)
+                return;
+            _appeared = true;
 
             var cacheManager = DependencyService.Get<ICacheManager>();
-            // Only the first construction shows the folder list; later ones go straight to unread
+            // Only the first page shows the folder list; later ones go straight to unread
             // messages, since the cached flag is never cleared here.
             if (cacheManager.Contains("MessageFoldersDisplayed"))
             {

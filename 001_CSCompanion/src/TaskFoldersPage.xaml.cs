@@ -10,6 +10,7 @@ namespace CSCompanion
     public partial class TaskFoldersPage : ContentPage
     {
         private VMTaskFolders _vmTaskFolders = new VMTaskFolders();
+        private bool _appeared;
 
         public TaskFoldersPage()
         {
@@ -36,8 +37,17 @@ namespace CSCompanion
                     cacheManager.Save("TaskFoldersDisplayed", selectedFolder.Id);
                 }
             };
+        }
 
-            // A remembered folder is pushed straight away, skipping the folder list.
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (_appeared)
+                return;
+            _appeared = true;
+
+            var cacheManager = DependencyService.Get<ICacheManager>();
+            // A remembered folder is pushed on the first appearing, skipping the folder list.
             if (cacheManager.Contains("TaskFoldersDisplayed"))
             {
                 var taskFolderPage = new TasksPage(cacheManager.GetInt("TaskFoldersDisplayed"));

@@ -42,10 +42,8 @@ namespace CSCompanion
             }
             else if (_message.Action == (int)MessageAction.ReplyAll)
             {
-                // Reply-all joins the sender and the whole To string with ";", but To goes through
-                // PrepareUserNameForSending as a single name, so only its first two
-                // space-separated words are swapped and the rest is dropped.
-                var theTo = String.Format("{0};{1}", PrepareUserNameForSending(_message.From), PrepareUserNameForSending(_message.To));
+                // Reply-all joins the sender and each ";"-separated name of To with ";".
+                var theTo = String.Format("{0};{1}", PrepareUserNameForSending(_message.From), String.Join(";", Array.ConvertAll((_message.To ?? "").Split(';'), aName => PrepareUserNameForSending(aName.Trim()))));
                 _message.To = theTo;
 
                 _message.From = SecurityManager.UserInfo.Username;

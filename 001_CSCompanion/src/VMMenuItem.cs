@@ -153,10 +153,8 @@ namespace CSCompanion
 
         private void SetCount(int count)
         {
-            // A count of zero or less is ignored, so an old count stays shown until a positive
-            // value arrives.
-            if (count > 0)
-                SubTitle = count.ToString();
+            // A count of zero or less clears the subtitle.
+            SubTitle = count > 0 ? count.ToString() : "";
         }
     }
 }

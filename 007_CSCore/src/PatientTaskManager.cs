@@ -29,11 +29,12 @@ namespace CSCore
 				// badge count is limited to the cached cart.
 				MessagingCenter.Send(this, "PatientTasksResultForOrganization", tasks);
 
-				int bubbleCount = tasks != null ? tasks.Count : 0;
+				// Only the tasks that are not complete count toward the badge.
+				int bubbleCount = tasks != null ? tasks.Count(pt => !pt.IsComplete) : 0;
 
 				ICacheManager cm = DependencyService.Get<ICacheManager>();
 				// The cart filter applies only when a cart id is cached and there is at least one
-				// task. Otherwise the badge shows every task.
+				// open task. Otherwise the badge shows every open task.
 				if(cm.Contains("CartCacheId") && bubbleCount > 0)
 				{
 					// An unparsable cached id leaves the unfiltered count in place.
@@ -41,7 +42,7 @@ namespace CSCore
 					{
 						// A task counts for the cart when either its primary or its alternate cart
 						// matches. For example, 10 tasks with 3 on this cart give a badge of 3.
-						var taskForCart = tasks?.Where(pt => pt.CartId == cartCacheId || pt.AltCartId == cartCacheId);
+						var taskForCart = tasks?.Where(pt => !pt.IsComplete && (pt.CartId == cartCacheId || pt.AltCartId == cartCacheId));
 						bubbleCount = taskForCart != null ? taskForCart.Count() : 0;
 					}
 				}

@@ -273,6 +273,7 @@ namespace CSCore
 
                 var client = await GetClientApi();
                 var messageText = await client.Post("TeltaLor Companion", "ChangePassword", parameters);
+                MessagingCenter.Send(this, "SendPushTokenAtLogin");
                 MessagingCenter.Send(this, "SuccessfulChangePasswordResult", messageText);
             }
             catch (ModelStateException exception)

@@ -148,6 +148,7 @@ namespace CSCompanion.Tests
                 Assert.IsType<CSMasterDetailPage>(stand.Phone.App.MainPage);
                 Assert.Equal("Better2026", (string)stand.State.UserByName("newhire")["Password"]);
                 Assert.False((bool)stand.State.UserByName("newhire")["ForcePasswordChange"]);
+                Assert.Equal("newhire", (string)stand.State.PushTokens.Single()["Username"]);
             }
         }
 
@@ -181,6 +182,19 @@ namespace CSCompanion.Tests
                 screen = stand.Run("menu");
                 Assert.Contains("Alerts", screen);
                 Assert.DoesNotContain("Facility Tasks", screen);
+            }
+        }
+
+        [Fact]
+        public void TheNextUserGetsAboutWhenTheirMenuLacksTheSavedPage()
+        {
+            using (var stand = Stand.StartLoggedIn())
+            {
+                stand.Run("open Facility Tasks", "menu", "tap Logout");
+
+                stand.Login("aide", "Passw0rd2");
+
+                Visible<AboutDetailPage>(stand);
             }
         }
 

@@ -70,6 +70,37 @@ namespace CSCompanion.Tests
         }
 
         [Fact]
+        public void ReadingTheLastUnreadMessageClearsTheMenuCount()
+        {
+            using (var stand = Stand.Start())
+            {
+                stand.Login("aide", "Passw0rd2");
+                stand.Run("open Messages", "row Unread", "row Uniforms", "tap Mark as Read");
+
+                var screen = stand.Run("menu");
+
+                Assert.Contains("| Messages" + System.Environment.NewLine, screen);
+            }
+        }
+
+        [Fact]
+        public void TheRememberedFolderOpensOnTheNextVisit()
+        {
+            using (var stand = Stand.StartLoggedIn())
+            {
+                stand.Run("open Messages", "row Unread", "open Alerts", "open Messages");
+                Assert.IsType<UnreadMessagesPage>(stand.Phone.VisibleLeaf());
+                stand.Run("back");
+                Assert.IsType<MessageFoldersPage>(stand.Phone.VisibleLeaf());
+
+                stand.Run("open Facility Tasks", "row All Tasks", "open Alerts", "open Facility Tasks");
+                Assert.IsType<TasksPage>(stand.Phone.VisibleLeaf());
+                stand.Run("back");
+                Assert.IsType<TaskFoldersPage>(stand.Phone.VisibleLeaf());
+            }
+        }
+
+        [Fact]
         public void ANewMessageReachesEachRecipientAndTheSentFolder()
         {
             using (var stand = Stand.StartLoggedIn())
@@ -109,7 +140,8 @@ namespace CSCompanion.Tests
                 screen = stand.Run("back", "back", "row Holiday schedule", "tap Reply All");
                 Assert.Contains("Green,Maria;", screen);
                 stand.Run("tap Send");
-                Assert.Contains(Mailbox(stand, "5b7f9e10-2222-4c1d-8e2f-000000000104", "Unread"), m => (string)m["Subject"] == "RE: Holiday schedule ");
+                foreach (var recipient in new[] { "5b7f9e10-2222-4c1d-8e2f-000000000104", "5b7f9e10-2222-4c1d-8e2f-000000000105" })
+                    Assert.Contains(Mailbox(stand, recipient, "Unread"), m => (string)m["Subject"] == "RE: Holiday schedule ");
             }
         }
     }

@@ -96,6 +96,18 @@ namespace CSCompanion.Tests
         }
 
         [Fact]
+        public void TheResidentTasksBadgeCountsOnlyTheOpenTasks()
+        {
+            using (var stand = Stand.StartLoggedIn())
+            {
+                stand.State.Find("PatientTasks", "Id", "5a7c0000-0000-4000-8000-000000000002")["IsComplete"] = true;
+
+                Assert.Contains("Resident Tasks | 5", stand.Run("open Resident Tasks", "menu"));
+                Assert.Contains("Resident Tasks | 3", stand.Run("open Select Cart", "row East Wing", "open Resident Tasks", "menu"));
+            }
+        }
+
+        [Fact]
         public void APrnFollowUpNeedsAResultBeforeItIsCompleted()
         {
             using (var stand = Stand.StartLoggedIn())
