@@ -22,8 +22,8 @@ namespace CSCompanion
         //Members
         private VMChartNoteEdit _vmChartNoteEdit;
         /// <summary>
-        /// Guards against duplicate saves; it is only reset when a success result arrives, so a
-        /// failed save leaves the page unable to save again.
+        /// Guards against duplicate saves; it is reset when a success result arrives and when the
+        /// page shows again, as after a failed save.
         /// </summary>
         private bool _saving;
         /// <summary>
@@ -102,6 +102,7 @@ namespace CSCompanion
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            _saving = false;
 
             SubscribeToChartNoteCategoryResult();
             // Categories are requested every time the page appears; the subscription above must

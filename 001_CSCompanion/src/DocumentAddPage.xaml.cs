@@ -15,8 +15,8 @@ namespace CSCompanion
         DocumentReferenceType _docRefTpe;
         VMDocumentAdd _vmDoc;
         /// <summary>
-        /// Guards against a double save while a create request is in flight. It is cleared only on
-        /// success, so after a failed create the Save button stays inactive.
+        /// Guards against a double save while a create request is in flight. It is cleared on
+        /// success and when the page shows again, as after a failed create.
         /// </summary>
         bool _saving;
 
@@ -109,6 +109,12 @@ namespace CSCompanion
                 _vmDoc.NewDocument.FileName = Path.GetFileName(file.Path);
                 file.Dispose();
             }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            _saving = false;
         }
 
         protected override void OnDisappearing()

@@ -107,10 +107,10 @@ namespace CSCompanion
             }
             set
             {
-                // A time later than now is clamped to now, even when the chosen date is in the
-                // past; for example, picking 15:00 at 09:30 stores 09:30.
+                // A date and time together later than now are clamped to now; a past date keeps
+                // its time. For example, picking 15:00 today at 09:30 stores 09:30.
                 var now = DateTime.Now.TimeOfDay;
-                if (value.CompareTo(now) == -1)
+                if (_date.Date.Add(value).CompareTo(DateTime.Today.Add(now)) == -1)
                 {
                     SetProperty(ref _time, value, nameof(EventTime));
                     SetEventDateTimeFromSelected(_date, _time);
@@ -190,14 +190,14 @@ namespace CSCompanion
 
         public void LoadCategories (List<ChartNoteCategory> cnCats)
         {
-            if (cnCats != null && cnCats.Count > 0)
+            // The list is filled once; a page shown again keeps its list and choice.
+            if (cnCats != null && cnCats.Count > 0 && Categories.Count == 0)
             {
                 // Categories are shown in order of title.
                 IOrderedEnumerable<ChartNoteCategory> sortedCats = cnCats.OrderBy(c => c.Title);
                 foreach (var aCat in sortedCats)
                 {
                     var vmCat = new VMChartNoteCategory(aCat);
-                    // Items are appended, so calling this twice duplicates the list.
                     Categories.Add(vmCat);
                 }
 

@@ -294,11 +294,10 @@ namespace CSCompanion
             get { return _time; }
             set
             {
-                // Any time at or after the current wall-clock time of day is clamped to now. Only
-                // the time of day is compared, not the date, so a future date with an early time
-                // still passes. For example, 23:00 entered at 14:30 becomes 14:30.
+                // A date and time together at or after now are clamped to now; a past date keeps
+                // its time. For example, 23:00 today entered at 14:30 becomes 14:30.
                 var danow = DateTime.Now.TimeOfDay;
-                if (value.CompareTo(danow) == -1)
+                if (this._date.Date.Add(value).CompareTo(DateTime.Today.Add(danow)) == -1)
                 {
                     this.SetProperty(ref _time, value);
                     this.SetERVisitDateTimeFromSelected(this._date, this._time);

@@ -197,12 +197,12 @@ namespace CSCompanion
         }
 
         /// <summary>
-        /// Appends to the existing collection without clearing it, so calling this twice duplicates
-        /// the choices; null input adds nothing, not even "Other".
+        /// Fills the choices once, so a page shown again keeps its list and choice; null input adds
+        /// nothing, not even "Other".
         /// </summary>
         public void ApplyPRNResultCodesToViewModel(List<PRNResult> resultCodes)
         {
-            if (resultCodes != null)
+            if (resultCodes != null && PRNResultCodes.Count == 0)
             {
                 var theResultCodes = from result in resultCodes orderby result.SeqNo select result;
                 foreach (PRNResult resultCode in theResultCodes)

@@ -71,8 +71,8 @@ namespace TeltaLor.Clock
         }
 
         /// <summary>
-        /// Labels by whole days between now and the target, with the time added when includeTime is
-        /// set.
+        /// Labels by calendar days between today and the target date, with the time added when
+        /// includeTime is set.
         /// </summary>
         private static String FormatDifference(this UserClockService clock, LocalDateTime aDateTime, bool includeTime = true)
         {
@@ -84,10 +84,9 @@ namespace TeltaLor.Clock
 
             var nowLocalDateTime = clock.GetLocalDateTime();
 
-            // Counts only whole days, so less than 24 hours away is 0 and gives "Today" even
-            // across midnight. Example: now 23:00, target 08:00 next day is 0 days and gives
-            // "Today".
-            var difference = Period.Between(nowLocalDateTime, aDateTime, PeriodUnits.Days);
+            // Counts the calendar days between the two dates. Example: now 23:00, target 08:00
+            // next day is 1 day and gives "Tomorrow".
+            var difference = Period.Between(nowLocalDateTime.Date, aDate, PeriodUnits.Days);
             var dayDifference = difference.Days;
 
             // Two or more days ahead drops the year only while the target is in the current year.

@@ -5,7 +5,9 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using NodaTime;
 using QuickMar.Security;
+using TeltaLor.Clock;
 using TeltaLor.Client;
 using TeltaLor.Client.Enumerations;
 using TeltaLor.Client.Models;
@@ -16,7 +18,7 @@ namespace CSCompanion.Tests
 {
     /// <summary>
     /// Rules of the client library that every job rests on: which server a client talks to,
-    /// permissions, and paging.
+    /// permissions, paging, and the date labels.
     /// </summary>
     [Collection("loopback")]
     public class ClientRulesTests
@@ -54,6 +56,22 @@ namespace CSCompanion.Tests
             Assert.Equal(new[] { "http://localhost:5080/api/login" }, handler.Requests);
             Assert.Equal("abc123", client.Authentication.AuthToken);
             Assert.Equal("6f1c0c4e-1b7a-4e0e-9f51-2f4f0e8f7a10", client.FacilityId.ToString());
+        }
+
+        class PinnedClock : IClock
+        {
+            public Instant GetCurrentInstant() => Instant.FromUtc(2026, 12, 14, 8, 9);
+        }
+
+        [Fact]
+        public void DatesAreLabelledByCalendarDay()
+        {
+            var clock = new UserClockService(null, new PinnedClock());
+            var today = clock.GetLocalDate();
+
+            Assert.StartsWith(ClockContants.YesterdayConstant + " ", clock.SmartDateTime(today.PlusDays(-1).At(new LocalTime(21, 40))));
+            Assert.StartsWith(ClockContants.TomorrowConstant + " ", clock.SmartDateTime(today.PlusDays(1).At(new LocalTime(7, 0))));
+            Assert.StartsWith("Saturday ", clock.SmartDateTime(today.PlusDays(-2).At(new LocalTime(14, 8))));
         }
 
         [Fact]

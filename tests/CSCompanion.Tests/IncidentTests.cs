@@ -143,13 +143,13 @@ namespace CSCompanion.Tests
                 Assert.Contains("-- Company --", screen);
                 Assert.DoesNotContain("Dr. Sarah Lee", screen);
 
-                stand.Run("row Springfield General Hospital", "date d1 2026-12-05", "tap Save");
+                stand.Run("row Springfield General Hospital", "date d1 2026-12-05", "time h1 23:50", "tap Save");
 
                 var patient = Record(stand, "IncidentPatients", AlvarezOnFall);
                 Assert.True((bool)patient["VisitedEmergencyRoom"]);
                 var reference = Record(stand, "ContactReferences", (string)patient["LocationContactReferenceId"]);
                 Assert.Equal("c0a70000-0000-4000-8000-000000000001", (string)reference["ContactId"]);
-                Assert.StartsWith("2026-12-05T", (string)patient["DepartureTime"]);
+                Assert.StartsWith("2026-12-05T23:50", (string)patient["DepartureTime"]);
                 Assert.Contains("ER location:  Springfield General Hospital", stand.Run("row Alvarez"));
             }
         }
@@ -188,12 +188,13 @@ namespace CSCompanion.Tests
                 stand.Run("tap Add Person Contacted", "tap Select Contact");
                 Assert.Contains("-- Personal --", stand.Phone.Screen());
 
-                var screen = stand.Run("row Maria Alvarez", "pick p1 Left Voicemail", "type text Asked her to call back.", "tap Save");
+                var screen = stand.Run("row Maria Alvarez", "pick p1 Left Voicemail", "type text Asked her to call back.", "date d1 2026-12-05", "time h1 23:50", "tap Save");
 
                 Assert.Contains("Maria Alvarez | Family / Daughter | Left Voicemail", screen);
                 var contacted = stand.State.Records("IncidentPatientContacts").Single(c => (string)c["DisplayName"] == "Maria Alvarez");
                 Assert.Equal(AlvarezOnFall, (string)contacted["IncidentPatientId"]);
                 Assert.Equal("Asked her to call back.", (string)contacted["Notes"]);
+                Assert.StartsWith("2026-12-05T23:50", (string)contacted["OccurredDateTime"]);
             }
         }
 
@@ -272,6 +273,21 @@ namespace CSCompanion.Tests
                 Assert.Equal("image/png", (string)added["MimeType"]);
                 Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(photo.Path)),
                     (string)stand.State.Find("AttachmentFiles", "AttachmentReferenceId", (string)added["AttachmentReferenceId"])["Content"]);
+            }
+        }
+
+        [Fact]
+        public void AnAttachmentIsSavedAgainAfterAFailedSave()
+        {
+            using (var photo = new Stand.CameraPhoto())
+            using (var stand = OnTheFall("tap Attachments", "tap Add Attachment", "tap Camera", "type Title Knee photo", "pick p1 Photo"))
+            {
+                stand.StopServer();
+                stand.Run("tap Save", "tap Dismiss");
+
+                stand.Run("tap Save");
+
+                Assert.IsType<CSExceptionAlert>(stand.Phone.VisibleLeaf());
             }
         }
 

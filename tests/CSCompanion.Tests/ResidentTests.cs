@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using CSCore;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 namespace CSCompanion.Tests
@@ -126,6 +128,22 @@ namespace CSCompanion.Tests
         }
 
         [Fact]
+        public void APrnFollowUpShownAgainListsEachResultOnce()
+        {
+            using (var stand = Stand.StartLoggedIn())
+            {
+                stand.Run("open Residents", "row Alvarez", "tap Tasks", "row PRN follow-up");
+                // An error from the phone's own code shows over the task; closing it shows the task again.
+                stand.Phone.Ui.Invoke(() => MessagingCenter.Send(new DefaultMessagingCenterSender(), "InternalException", new CSException("Phone", new Exception("No network"))));
+                stand.Phone.Settle();
+
+                var screen = stand.Run("show", "tap Dismiss");
+
+                Assert.Contains("choices: Effective | Partially effective | Not effective | Other" + Environment.NewLine, screen);
+            }
+        }
+
+        [Fact]
         public void AResidentsChartNotesListAndOpen()
         {
             using (var stand = Stand.StartLoggedIn())
@@ -148,14 +166,33 @@ namespace CSCompanion.Tests
                 stand.Run("open Residents", "row Alvarez", "tap Chart Notes", "tap Add Note");
                 Assert.Contains("Note field is required.", stand.Run("tap Save"));
 
-                var screen = stand.Run("answer OK", "pick p1 Social", "type e1 Enjoyed the music program.", "date d1 2026-12-13", "time h1 00:30", "tap Save");
+                // A late time on an earlier day is kept, not clamped to the time of day now.
+                var day = DateTime.Today.AddDays(-2).ToString("yyyy-MM-dd");
+                var screen = stand.Run("answer OK", "pick p1 Social", "type e1 Enjoyed the music program.", "date d1 " + day, "time h1 23:50", "tap Save");
 
                 Assert.Contains("Enjoyed the music program.", screen);
                 var note = stand.State.Records("ChartNotes").Single(n => (string)n["Note"] == "Enjoyed the music program.");
                 Assert.Equal("Social", (string)note["CategoryTitle"]);
-                Assert.Equal("2026-12-13T00:30:00", (string)note["EventDateTime"]);
+                Assert.Equal(day + "T23:50:00", (string)note["EventDateTime"]);
                 Assert.Equal(Alvarez, (string)note["PatientGUID"]);
                 Assert.Equal("Nina Hart", (string)note["ContactName"]);
+            }
+        }
+
+        [Fact]
+        public void AChartNoteRefusedByTheServerKeepsItsCategoriesAndSavesAgain()
+        {
+            using (var stand = Stand.StartLoggedIn())
+            {
+                stand.Run("open Residents", "row Alvarez", "tap Chart Notes", "tap Add Note", "pick p1 Social", "type e1 Sang at the piano.");
+                // Removed meanwhile, so the server refuses the note and its error shows.
+                stand.State.Find("ChartNoteCategories", "Title", "Social").Remove();
+
+                var screen = stand.Run("tap Save", "tap Dismiss");
+                Assert.Contains("choices: Behavior | Dietary | Nursing | Social" + Environment.NewLine, screen);
+
+                stand.Run("pick p1 Nursing", "tap Save");
+                Assert.Equal("Nursing", (string)stand.State.Records("ChartNotes").Single(n => (string)n["Note"] == "Sang at the piano.")["CategoryTitle"]);
             }
         }
 
