@@ -110,7 +110,7 @@ namespace CSCompanion
                 // A date and time together later than now are clamped to now; a past date keeps
                 // its time. For example, picking 15:00 today at 09:30 stores 09:30.
                 var now = DateTime.Now.TimeOfDay;
-                if (_date.Date.Add(value).CompareTo(DateTime.Today.Add(now)) == -1)
+                if (_date.Date.Add(value).CompareTo(DateTime.Now) == -1)
                 {
                     SetProperty(ref _time, value, nameof(EventTime));
                     SetEventDateTimeFromSelected(_date, _time);

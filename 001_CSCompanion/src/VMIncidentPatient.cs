@@ -297,7 +297,7 @@ namespace CSCompanion
                 // A date and time together at or after now are clamped to now; a past date keeps
                 // its time. For example, 23:00 today entered at 14:30 becomes 14:30.
                 var danow = DateTime.Now.TimeOfDay;
-                if (this._date.Date.Add(value).CompareTo(DateTime.Today.Add(danow)) == -1)
+                if (this._date.Date.Add(value).CompareTo(DateTime.Now) == -1)
                 {
                     this.SetProperty(ref _time, value);
                     this.SetERVisitDateTimeFromSelected(this._date, this._time);

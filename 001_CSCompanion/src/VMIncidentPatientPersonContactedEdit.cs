@@ -125,7 +125,7 @@ namespace CSCompanion
                 // A date and time together at or after now are clamped to now; a past date keeps
                 // its time. For example, 18:00 today chosen at 09:15 becomes 09:15.
                 var danow = DateTime.Now.TimeOfDay;
-                if (this._date.Date.Add(value).CompareTo(DateTime.Today.Add(danow)) == -1)
+                if (this._date.Date.Add(value).CompareTo(DateTime.Now) == -1)
                 {
                     this.SetProperty(ref _time, value);
                     this.SetOccurredDateTimeFromSelected(this._date, this._time);

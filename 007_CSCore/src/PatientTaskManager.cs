@@ -30,7 +30,8 @@ namespace CSCore
 				MessagingCenter.Send(this, "PatientTasksResultForOrganization", tasks);
 
 				// Only the tasks that are not complete count toward the badge.
-				int bubbleCount = tasks != null ? tasks.Count(pt => !pt.IsComplete) : 0;
+				var openTasks = tasks?.Where(pt => !pt.IsComplete).ToList();
+				int bubbleCount = openTasks != null ? openTasks.Count : 0;
 
 				ICacheManager cm = DependencyService.Get<ICacheManager>();
 				// The cart filter applies only when a cart id is cached and there is at least one
@@ -42,7 +43,7 @@ namespace CSCore
 					{
 						// A task counts for the cart when either its primary or its alternate cart
 						// matches. For example, 10 tasks with 3 on this cart give a badge of 3.
-						var taskForCart = tasks?.Where(pt => !pt.IsComplete && (pt.CartId == cartCacheId || pt.AltCartId == cartCacheId));
+						var taskForCart = openTasks?.Where(pt => pt.CartId == cartCacheId || pt.AltCartId == cartCacheId);
 						bubbleCount = taskForCart != null ? taskForCart.Count() : 0;
 					}
 				}
