@@ -21,8 +21,8 @@ namespace CSCompanion
         //Members
         private VMComposeMessage _vmComposeMessage;
         /// <summary>
-        /// Blocks a second Send tap. It resets only in OnAppearing, so an invalid message cannot be
-        /// sent again until the page reappears.
+        /// Blocks a second Send tap. It resets in OnAppearing and when the message is invalid, so a
+        /// corrected message can be sent.
         /// </summary>
         bool submitted;
 

@@ -39,18 +39,15 @@ namespace CSCompanion
             _constactSelectorOption = null;
             _referencId = referencId;
             _referencType = referencType;
-            // The singleSelect argument is ignored here: the field is always true, so the Apply
-            // button is never added.
-            _singleSelect = true;
+            _singleSelect = singleSelect;
             ConstructorInitialization();
         }
 
         ///overloaded constructor for additional options
         public ContactSelector(ContactSelectorOptions cso, bool singleSelect = true)
         {
-            // The singleSelect argument is also ignored in this constructor, and _referencId and
-            // _referencType are left at their default values.
-            _singleSelect = true;
+            // _referencId and _referencType are left at their default values.
+            _singleSelect = singleSelect;
             _constactSelectorOption = cso;
             ConstructorInitialization();
         }
@@ -155,9 +152,9 @@ namespace CSCompanion
                 PubSubTopic.SuccessfulRequestSelectorContactsResult,
                 (sender, contacts) =>
                 {
-                   // This runs on the sending thread with no main-thread dispatch, unlike the
-                   // other pages' handlers.
-                   _vmSelectorContacts.PrepareContactsForDisplay(contacts);
+                   // The contacts arrive on the manager's thread; the bound list changes on the
+                   // main thread.
+                   Device.BeginInvokeOnMainThread(() => _vmSelectorContacts.PrepareContactsForDisplay(contacts));
                 });
         }
     }

@@ -38,6 +38,7 @@ namespace CSCompanion
 		{
 			if (!_saving)
 			{
+				_saving = true;
 				// A record with an Id already exists on the incident and is updated; one without
 				// an Id is added.
 				if (this._patient.Raw.Id.HasValue)

@@ -27,8 +27,8 @@ namespace CSCompanion
         IncidentPatientDetail _incidentPatientDetail;
         VMIncidentPatientPersonContactedEdit _vmPersonContacted;
         /// <summary>
-        /// _vmPersonContacted is null until the valid-results reply arrives and copies _viewModel
-        /// into it, so saving or picking a contact before then dereferences null.
+        /// The same view model as _vmPersonContacted; it becomes the binding context once the
+        /// valid results have arrived.
         /// </summary>
         VMIncidentPatientPersonContactedEdit _viewModel;
 
@@ -46,6 +46,7 @@ namespace CSCompanion
             _parentPage = parentPage;
 
             _viewModel = viewModel;
+            _vmPersonContacted = viewModel;
 
             Title = _parentPage != null ? "Edit Person Contacted" : "New Person Contacted";
 

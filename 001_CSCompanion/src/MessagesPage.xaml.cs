@@ -91,15 +91,19 @@ namespace CSCompanion
         {
             MessagingCenter.Subscribe<MessageManager, CSPagedModel<Message>>(this, "SuccessfulMessagesResult", (sender, pageModel) =>
             {
-                // Runs on the sender's thread, not marshalled to the main thread.
-                _vmMessages.PrepareMessagesForDisplay(pageModel);
-
-                // The page panel is rebuilt only when the result carries a current page; a null
-                // result leaves the old panel.
-                if (pageModel != null && pageModel.CurentPage != null)
+                // Arrives on the manager's thread; the bound list and panel change on the main
+                // thread.
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    _vmMessages.SetupPagelPanel();
-                }
+                    _vmMessages.PrepareMessagesForDisplay(pageModel);
+
+                    // The page panel is rebuilt only when the result carries a current page; a null
+                    // result leaves the old panel.
+                    if (pageModel != null && pageModel.CurentPage != null)
+                    {
+                        _vmMessages.SetupPagelPanel();
+                    }
+                });
             });
         }
         #endregion

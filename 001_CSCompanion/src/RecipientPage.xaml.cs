@@ -63,13 +63,13 @@ namespace CSCompanion
 		}
 
 		/// <summary>
-		/// The recipient list is applied on the sending thread without a main-thread dispatch.
+		/// The recipient list arrives on the manager's thread and is applied on the main thread.
 		/// </summary>
 		void SubscribeToMessageRecipientResult ()
 		{
 			MessagingCenter.Subscribe<MessageManager, List<MessageRecipient>> (this, "SuccessfulMessageRecipientResult", (sender, recipients) => 
 			{
-				_vmRecipients.PrepareMessagesForDisplay (recipients);
+				Device.BeginInvokeOnMainThread(() => _vmRecipients.PrepareMessagesForDisplay (recipients));
 			});
 		}
 	}

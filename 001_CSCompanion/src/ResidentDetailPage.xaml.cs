@@ -126,8 +126,8 @@ namespace CSCompanion
 				{
 					Device.BeginInvokeOnMainThread(() =>
 					{
-						// A failed load closes the page through the modal stack.
-						Navigation.PopModalAsync ();
+						// A failed load closes the page, which was pushed on the navigation stack.
+						this.SafePopAsync(false);
 					});
 				});
 		}

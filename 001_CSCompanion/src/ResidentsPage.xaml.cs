@@ -62,11 +62,11 @@ namespace CSCompanion
 				});
 			});
 
-			// On failure the refresh indicator is stopped and the app is asked to show the main
-			// page; this handler is not dispatched to the main thread.
+			// On failure the refresh indicator is stopped on the main thread and the app is asked
+			// to show the main page.
 			MessagingCenter.Subscribe<ResidentManager>(this, "UnsuccessfulResidentsResult", (sender) =>
 			{
-				_vmResidents.IsRefreshing = false;
+				Device.BeginInvokeOnMainThread(() => _vmResidents.IsRefreshing = false);
 				MessagingCenter.Send(new DefaultMessagingCenterSender(), "ShowMainPage");
 			});
 		}

@@ -43,8 +43,11 @@ namespace CSCompanion
                 return false;
 
             // Convert.ChangeType lets a value of another type be stored, e.g. int 3 into a long
-            // property; it throws for a Nullable target.
-            property.SetValue(entity, Convert.ChangeType(value, property.PropertyType));
+            // property; Nullable targets take the value as is, since it cannot convert to them.
+            if (Nullable.GetUnderlyingType(property.PropertyType) != null)
+                property.SetValue(entity, value);
+            else
+                property.SetValue(entity, Convert.ChangeType(value, property.PropertyType));
             OnPropertyChanged(propertyName);
             return true;
         }

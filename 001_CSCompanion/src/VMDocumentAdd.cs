@@ -31,8 +31,8 @@ namespace CSCompanion
             _formData.ReferenceType = _docRefType.Name;
             // New documents are always labelled as JPEG images.
             _formData.MimeType = "image/jpg";
-            // new Guid() is Guid.Empty, so every new document gets the same file name.
-            _formData.FileName = String.Format("{0}.jpg", new Guid());
+            // A new Guid gives every new document its own file name.
+            _formData.FileName = String.Format("{0}.jpg", Guid.NewGuid());
 
             CreateDocumentTypeList();
         }

@@ -69,9 +69,12 @@ namespace CSCompanion
         {
             get
             {
-                // Joins role titles with ", ", e.g. "Nurse", "Admin" gives "Nurse, Admin". Unlike
-                // Username, this has no null-user check.
+                // Joins role titles with ", ", e.g. "Nurse", "Admin" gives "Nurse, Admin".
                 StringBuilder roleTitles = new StringBuilder();
+                if (_userInfo == null)
+                {
+                    return "";
+                }
                 foreach (string role in _userInfo.RoleTitles)
                 {
                     if (roleTitles.Length > 0)
@@ -116,8 +119,7 @@ namespace CSCompanion
         //---------------------------
         public string TimezoneCode
         {
-            // No null-user check here, unlike Username and Organization.
-            get { return _userInfo.TimezoneCode; }
+            get { return _userInfo == null ? "" : _userInfo.TimezoneCode; }
         }
 
         //---------------------------

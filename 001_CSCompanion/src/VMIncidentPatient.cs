@@ -268,12 +268,16 @@ namespace CSCompanion
 
                 // When no visit is recorded, the chosen contact, the location and the departure
                 // time are all dropped. That way a later save does not keep ER data for a visit
-                // that did not happen.
+                // that did not happen. A visit departs at the date and time the pickers show.
                 if (value == false)
                 {
                     this._selectedContactId = null;
                     this.ERLocation = "";
                     this._incidentPatient.DepartureTime = null;
+                }
+                else
+                {
+                    this.SetERVisitDateTimeFromSelected(this._date, this._time);
                 }
 
                 this.IsDirty = true;
@@ -404,14 +408,14 @@ namespace CSCompanion
 
         private void SetupViewModel()
         {
-            // The ER toggle is set before the date and time, because clearing the visit nulls
-            // DepartureTime. A missing departure falls back to the clock's current local time, and
-            // that value is then written back as if it had been entered.
-            this.NobodyContactedToggle = this._incidentPatient.NoPartiesContacted.HasValue ? this._incidentPatient.NoPartiesContacted.Value : false;
-            this.EmergencyRoomVisitToggle = this._incidentPatient.VisitedEmergencyRoom.HasValue ? this._incidentPatient.VisitedEmergencyRoom.Value : false;
-
+            // The departure is read before the ER toggle is set, because setting the toggle clears
+            // or writes DepartureTime. A missing departure falls back to the clock's current local
+            // time, and with a visit that value is then written back as if it had been entered.
             var uc = App.clockService.Clock;
             var dt = this._incidentPatient.DepartureTime.HasValue ? this._incidentPatient.DepartureTime.Value : uc.GetLocalDateTime();
+
+            this.NobodyContactedToggle = this._incidentPatient.NoPartiesContacted.HasValue ? this._incidentPatient.NoPartiesContacted.Value : false;
+            this.EmergencyRoomVisitToggle = this._incidentPatient.VisitedEmergencyRoom.HasValue ? this._incidentPatient.VisitedEmergencyRoom.Value : false;
 
             this.ERVisitDate = new DateTime(dt.Year, dt.Month, dt.Day);
             // Seconds are kept here, but SetERVisitDateTimeFromSelected drops them when it builds
@@ -426,9 +430,10 @@ namespace CSCompanion
 
         private void SetERVisitDateTimeFromSelected(DateTime dt, TimeSpan ts)
         {
-            // This builds the departure from whole minutes only, so seconds are lost. It always
-            // marks the record dirty.
-            this._incidentPatient.DepartureTime = new LocalDateTime(dt.Year, dt.Month, dt.Day, ts.Hours, ts.Minutes);
+            // This builds the departure from whole minutes only, so seconds are lost; without a
+            // visit there is no departure to keep. It always marks the record dirty.
+            if (this.VisitedEmergencyRoom)
+                this._incidentPatient.DepartureTime = new LocalDateTime(dt.Year, dt.Month, dt.Day, ts.Hours, ts.Minutes);
             this.IsDirty = true;
         }
     }

@@ -50,8 +50,7 @@ namespace CSCompanion
 
         public void ApplyInjuriesToViewModel(IEnumerable<IncidentPatientInjury> injuries)
         {
-            // On empty or null input, only the no-data flag is set. Injuries keeps its earlier
-            // list, so stale rows can stay bound alongside the no-data message.
+            // On empty or null input the list is emptied and the no-data flag is set.
             if (injuries != null && injuries.Count() > 0)
             {
                 var vmInjuries = new List<VMIncidentPatientInjury>();
@@ -65,6 +64,7 @@ namespace CSCompanion
             }
             else
             {
+                this.Injuries = new List<VMIncidentPatientInjury>();
                 this.DisplayNoDataFound = true;
             }
         }

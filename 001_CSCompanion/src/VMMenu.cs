@@ -88,10 +88,9 @@ namespace CSCompanion
             {
                 if (!string.IsNullOrEmpty(item.RequiresFeature))
                 {
-                    // The first item whose feature is off ends the whole loop, so every item after
-                    // it is left out as well.
+                    // An item whose feature is off is left out; the items after it are still read.
                     if (!FeatureIsEnabled(item.RequiresFeature))
-                        return;
+                        continue;
                 }
 
                 if (item.SecurityRights.Count == 0 || UserHasRights(item.SecurityRights))

@@ -251,8 +251,11 @@ namespace CSCompanion
             _pageWindow = (_pages.Length <= PAGE_WINDOW_SIZE) ? new string[_pages.Length] : new string[PAGE_WINDOW_SIZE];
 
             // A negative pointer, for example after SetPrevPageset from the first set, is clamped
-            // back to 0.
+            // back to 0; a pointer at or past the end of the pages, as after a refresh that brought
+            // fewer pages, moves back to the last set.
             CurrentPagesetPointer = (CurrentPagesetPointer > 0) ? CurrentPagesetPointer : 0;
+            if (CurrentPagesetPointer >= _pages.Length)
+                CurrentPagesetPointer = Math.Max(_pages.Length - 1, 0) / PAGE_WINDOW_SIZE * PAGE_WINDOW_SIZE;
 
             double setsDouble = ((double)_pages.Length / (double)_pageWindow.Length);
             _numPageSets = (int)Math.Ceiling(setsDouble);
@@ -271,8 +274,6 @@ namespace CSCompanion
         /// </summary>
         private void InitializePageWindow()
         {
-            // A pointer past the last page makes remaining negative, and new string[remaining]
-            // then throws.
             int remaining = _pages.Length - CurrentPagesetPointer;
             _pageWindow = (remaining <= PAGE_WINDOW_SIZE) ? new string[remaining] : new string[PAGE_WINDOW_SIZE];
 

@@ -112,6 +112,20 @@ namespace CSCompanion.Tests
 
                 Visible<LoginPage>(stand);
                 Assert.Null(Cache(stand)[".ASPXAUTH"]);
+
+                // A session that ends while the app is in use sends it back to login without a
+                // failure on the UI thread.
+                Exception failure = null;
+                var onError = stand.Phone.Ui.OnError;
+                stand.Phone.Ui.OnError = e => failure = e;
+                stand.Login("nurse", "Passw0rd1");
+                stand.StopServer();
+                stand.StartServer();
+                stand.Run("open Users");
+                stand.Phone.Ui.OnError = onError;
+
+                Visible<LoginPage>(stand);
+                Assert.Null(failure);
             }
         }
 

@@ -137,8 +137,12 @@ namespace CSCompanion.Tests
         [Fact]
         public void AnEmergencyRoomVisitIsSavedWithItsLocationFromTheContactSelector()
         {
-            using (var stand = OnTheFall("tap Affected Residents", "row Alvarez", "toggle s1", "tap Select ER Location"))
+            using (var stand = OnTheFall("tap Affected Residents", "row Alvarez", "type e1 Ice pack, then rest.", "tap Save"))
             {
+                // Without a visit, no departure is saved.
+                Assert.Equal(JTokenType.Null, Record(stand, "IncidentPatients", AlvarezOnFall)["DepartureTime"].Type);
+
+                stand.Run("row Alvarez", "toggle s1", "tap Select ER Location");
                 var screen = stand.Phone.Screen();
                 Assert.Contains("-- Company --", screen);
                 Assert.DoesNotContain("Dr. Sarah Lee", screen);
@@ -185,7 +189,14 @@ namespace CSCompanion.Tests
             using (var stand = OnTheFall("tap Affected Residents", "row Alvarez", "tap People Contacted"))
             {
                 Assert.Contains("Dr. Sarah Lee", stand.Phone.Screen());
-                stand.Run("tap Add Person Contacted", "tap Select Contact");
+                // A Save tapped before the page's results have arrived asks for the contact.
+                stand.Phone.Ui.Invoke(() =>
+                {
+                    stand.Phone.VisibleLeaf().FindByName<Button>("addButton").SendClicked();
+                    ((IMenuItemController)stand.Phone.VisibleLeaf().ToolbarItems.Single()).Activate();
+                });
+                Assert.Contains(AlertResources.Invalid_Incident_Person_Contacted_Model, stand.Run("show"));
+                stand.Run("answer OK", "tap Select Contact");
                 Assert.Contains("-- Personal --", stand.Phone.Screen());
 
                 var screen = stand.Run("row Maria Alvarez", "pick p1 Left Voicemail", "type text Asked her to call back.", "date d1 2026-12-05", "time h1 23:50", "tap Save");

@@ -51,6 +51,13 @@ namespace CSCompanion.Tests
 
                 screen = stand.Run("tap <");
                 Assert.Contains("Shift swap", screen);
+
+                // Back on the last set, the messages drop to three pages while one is read.
+                stand.Run("tap >", "row r1");
+                foreach (var message in Mailbox(stand, Nurse, "Unread").Take(8))
+                    message["Folder"] = "Read";
+                screen = stand.Run("back");
+                Assert.Contains("[b1] 1  [b2] 2  [b3] 3" + System.Environment.NewLine, screen);
             }
         }
 

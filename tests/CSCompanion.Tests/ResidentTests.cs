@@ -46,6 +46,13 @@ namespace CSCompanion.Tests
                 Assert.Contains("Low sodium", screen);
                 Assert.Contains("Penicillin", screen);
                 Assert.Contains("(image picture)", screen);
+
+                // A detail that fails to load shows the error, and the page closes to the list.
+                stand.Run("back");
+                stand.State.Find("Residents", "PatientGuid", "9e5d0000-0000-4000-8000-000000000002").Remove();
+                Assert.Contains("GetResident", stand.Run("row Chen"));
+                stand.Run("tap Dismiss");
+                Assert.IsType<ResidentsPage>(stand.Phone.VisibleLeaf());
             }
         }
 
