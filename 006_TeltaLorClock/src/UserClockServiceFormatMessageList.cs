@@ -24,8 +24,8 @@ namespace TeltaLor.Clock
         }
 
         /// <summary>
-        /// Message-list labels: within a day it shows minutes, a bare time, or "Yesterday" with a
-        /// time; for older items it shows the date.
+        /// Message-list labels: within a day it shows minutes, a bare time, or "Yesterday" or
+        /// "Tomorrow" with a time; for older items it shows the date.
         /// </summary>
         private static String applyMessageListDifference(this UserClockService clock, LocalDateTime aDateTime, bool includeTime = true)
         {
@@ -37,9 +37,8 @@ namespace TeltaLor.Clock
 
             var nowLocalDateTime = clock.GetLocalDateTime();
 
-            // Without a units argument the period is split into years, months, weeks and days, so
-            // Days holds only what is left after whole weeks and months.
-            var difference = Period.Between(nowLocalDateTime, aDateTime);
+            // Days counts every whole day; hours and minutes are the remainders.
+            var difference = Period.Between(nowLocalDateTime, aDateTime, PeriodUnits.Days | PeriodUnits.Hours | PeriodUnits.Minutes);
             var dayDifference = difference.Days;
 
             if (dayDifference >= 2 && aDateTime.Year > nowLocalDateTime.Year)
@@ -71,7 +70,7 @@ namespace TeltaLor.Clock
                 }
                 else
                 {
-                    retVal = "Yesterday" + " " + clock.TimePattern.Format(aTime);
+                    retVal = (aDate < nowLocalDateTime.Date ? "Yesterday" : ClockContants.TomorrowConstant) + " " + clock.TimePattern.Format(aTime);
                 }
 
             }

@@ -29,13 +29,12 @@ namespace TeltaLor.Clock
             String retVal = "";
             var nowLocalDateTime = clock.GetLocalDateTime();
 
-            // The period is measured from now to the due time, so the amounts are negative for
-            // past times and Math.Abs removes the sign.
-            var difference = Period.Between(nowLocalDateTime, aDateTime);
+            // The period is measured from the due time to now, so the amounts are positive for
+            // past times.
+            var difference = Period.Between(aDateTime, nowLocalDateTime, PeriodUnits.Days | PeriodUnits.Hours | PeriodUnits.Minutes);
             var dayDifference = difference.Days;
 
-            // Days counts whole days after any weeks, months and years; hours and minutes are each
-            // only the remainder.
+            // Days counts every whole day; hours and minutes are each only the remainder.
             if (dayDifference >= 1)
             {
                 retVal = string.Format("Due {0} days ago", Math.Abs(difference.Days));

@@ -29,9 +29,8 @@ namespace TeltaLor.Clock
             String retVal = "";
             var nowLocalDateTime = clock.GetLocalDateTime();
 
-            // Days is only the part left after whole weeks, months and years, and hours and
-            // minutes are likewise remainders.
-            var difference = Period.Between(nowLocalDateTime, aDateTime);
+            // Days counts every whole day; hours and minutes are the remainders.
+            var difference = Period.Between(nowLocalDateTime, aDateTime, PeriodUnits.Days | PeriodUnits.Hours | PeriodUnits.Minutes);
             var dayDifference = difference.Days;
 
             if (dayDifference >= 1)

@@ -29,9 +29,9 @@ namespace TeltaLor.Clock
             String retVal = "";
             var nowLocalDateTime = clock.GetLocalDateTime();
 
-            // The due time comes second, so an overdue task gives negative amounts and Math.Abs
-            // makes them positive.
-            var difference = Period.Between(nowLocalDateTime, aDateTime);
+            // The due time comes first, so an overdue task gives positive amounts; Days counts
+            // every whole day, and hours and minutes are the remainders.
+            var difference = Period.Between(aDateTime, nowLocalDateTime, PeriodUnits.Days | PeriodUnits.Hours | PeriodUnits.Minutes);
             var dayDifference = difference.Days;
 
             if (dayDifference >= 1)
