@@ -35,9 +35,9 @@ namespace CSCore
             else
             {
                 //wide - maxsize is the maximum width maintaining aspect ration
-                newImageSize.Width = maxSize;
+                newImageSize.Width = Math.Min(maxSize, origWidth);
                 // Example 2000x1000 with max 800: ratio 0.5, width 800, height 400. Square images
-                // take this branch.
+                // take this branch; a smaller image keeps its size.
                 newImageSize.Height = (int)(newImageSize.Width * aspectRatio);
             }
             

@@ -18,7 +18,7 @@ namespace CSCore
         public string Role { get; set; }
 
 
-        public string FullName { get;}
+        public string FullName { get { return FirstName + " " + LastName; } }
 
         public Guid OrganizationId { get; set; }
 

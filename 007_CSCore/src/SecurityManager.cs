@@ -78,6 +78,8 @@ namespace CSCore
                     _apiClient = await TeltaLorWebApiClient.Create(apiClientOptions).ConfigureAwait(false);
                     AddEndpointsToClient(_apiClient);
                 }
+                // Read while the semaphore is held, so a reset cannot clear it before it returns.
+                return _apiClient;
             }
             catch(Exception exception)
             {
@@ -87,8 +89,6 @@ namespace CSCore
             {
                 _clientMutex.Release();
             }
-
-            return _apiClient;
         }
 
         public static TeltaLorWebApiClientOptions GetTeltaLorApiClientOptions()
