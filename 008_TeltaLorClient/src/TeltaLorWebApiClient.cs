@@ -42,7 +42,7 @@ namespace TeltaLor.Client
         private TeltaLorWebApiClientOptions _options;
         private HttpMessageHandler _httpMessageHandler;
         private Dictionary<Type, IApiService> _registeredServices;
-        private static SemaphoreSlim _registrationMutex;
+        private SemaphoreSlim _registrationMutex;
 
         #endregion
         private TeltaLorWebApiClient(TeltaLorWebApiClientOptions options, HttpMessageHandler httpMessageHandler)
@@ -103,9 +103,8 @@ namespace TeltaLor.Client
 
             apiClient.FacilityId = apiClient.Authentication.FacilityId;
 
-            // The semaphore is static and replaced on every Create, so clients created at the same
-            // time share whichever instance was assigned last.
-            _registrationMutex = new SemaphoreSlim(1);
+            // Each client guards its own registered services with its own semaphore.
+            apiClient._registrationMutex = new SemaphoreSlim(1);
 
             return apiClient;
         }
@@ -121,10 +120,10 @@ namespace TeltaLor.Client
                 // reloaded.
                 if (!_registeredServices.ContainsKey(theService.GetType()))
                 {
-                    // The service is added before its configuration loads, so if loading throws,
-                    // the type stays registered and later calls with it are skipped.
-                    _registeredServices.Add(theService.GetType(), theService);
+                    // The service is added once its configuration has loaded, so if loading throws,
+                    // a later call with it tries again.
                     LoadConfiguration(theService, configFileName);
+                    _registeredServices.Add(theService.GetType(), theService);
                 }
             }
             finally
@@ -261,12 +260,12 @@ namespace TeltaLor.Client
         {
             var response = await Request(moduleName, pathName, parameters);
 
-            // Only PageModel is handled; any other T returns default without reading the body, and
-            // non-500 error statuses are never raised.
+            // Only PageModel is handled; any other T returns default without reading the body.
             if (typeof(T) == typeof(PageModel))
             {
                 var content = await response.Content.ReadAsStringAsync();
                 CheckForTeltaLorInternalServerException(response, content);                
+                response.EnsureSuccessStatusCode();
 
                 var serializedContent = CSJsonConvert.Deserialize<U>(content);
                 PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
@@ -291,6 +290,7 @@ namespace TeltaLor.Client
                 var response = await Request(fullUrl);
                 var content = await response.Content.ReadAsStringAsync();
                 CheckForTeltaLorInternalServerException(response, content);
+                response.EnsureSuccessStatusCode();
 
                 var serializedContent = CSJsonConvert.Deserialize<U>(content);
                 PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
@@ -313,6 +313,7 @@ namespace TeltaLor.Client
                 var response = await Request(fullUrl);
                 var content = await response.Content.ReadAsStringAsync();
                 CheckForTeltaLorInternalServerException(response, content);
+                response.EnsureSuccessStatusCode();
 
                 var serializedContent = CSJsonConvert.Deserialize<U>(content);
                 PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
@@ -333,6 +334,7 @@ namespace TeltaLor.Client
                 var response = await Request(fullUrl);
                 var content = await response.Content.ReadAsStringAsync();
                 CheckForTeltaLorInternalServerException(response, content);
+                response.EnsureSuccessStatusCode();
 
                 var serializedContent = CSJsonConvert.Deserialize<U>(content);
                 PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
@@ -353,6 +355,7 @@ namespace TeltaLor.Client
                 var response = await Request(fullUrl);
                 var content = await response.Content.ReadAsStringAsync();
                 CheckForTeltaLorInternalServerException(response, content);
+                response.EnsureSuccessStatusCode();
 
                 var serializedContent = CSJsonConvert.Deserialize<U>(content);
                 PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
@@ -375,6 +378,7 @@ namespace TeltaLor.Client
                 var response = await Request(fullUrl);
                 var content = await response.Content.ReadAsStringAsync();
                 CheckForTeltaLorInternalServerException(response, content);
+                response.EnsureSuccessStatusCode();
 
                 var serializedContent = CSJsonConvert.Deserialize<U>(content);
                 PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
@@ -513,21 +517,27 @@ namespace TeltaLor.Client
             {
                 var message = response.ReasonPhrase;
                 Dictionary<string, IList<string>> errors = null;
-                // JObject.Parse throws JsonReaderException for a non-JSON 400 body, so that case
-                // never reaches ModelStateException.
-                var obj = JObject.Parse(responseContent);
-                if (obj != null)
+                // Parsing is guarded because a 400 body may be HTML, plain text or empty; then the
+                // message stays the reason phrase.
+                try
                 {
-                    if (obj.ContainsKey("ModelState"))
+                    var obj = JObject.Parse(responseContent);
+                    if (obj != null)
                     {
-                        // When ModelState is present, the message stays the reason phrase and any
-                        // Message field is ignored.
-                        errors = obj["ModelState"].ToObject<Dictionary<string, IList<string>>>();
+                        if (obj.ContainsKey("ModelState"))
+                        {
+                            // When ModelState is present, the message stays the reason phrase and any
+                            // Message field is ignored.
+                            errors = obj["ModelState"].ToObject<Dictionary<string, IList<string>>>();
+                        }
+                        else if (obj.ContainsKey("Message"))
+                        {
+                            message = obj["Message"].ToString();
+                        }
                     }
-                    else if (obj.ContainsKey("Message"))
-                    {
-                        message = obj["Message"].ToString();
-                    }
+                }
+                catch (JsonException)
+                {
                 }
                 var ex = new ModelStateException(message);
                 ex.Errors = errors;

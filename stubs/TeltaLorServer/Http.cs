@@ -46,8 +46,8 @@ namespace TeltaLorServer
 
         /// <summary>
         /// One page of the items; page and page_size come from the query (1 and DefaultPageSize when
-        /// absent). The Link entries carry the path on 127.0.0.1, which the client keeps only the
-        /// path of.
+        /// absent). The Link entries carry the request's own host and path, of which the client
+        /// keeps only the path.
         /// </summary>
         public static IResult Paged(HttpContext context, IEnumerable<JToken> items)
         {
@@ -58,7 +58,7 @@ namespace TeltaLorServer
             var page = int.TryParse(query["page"], out var p) && p > 0 ? Math.Min(p, last) : 1;
 
             string Link(int number, string rel) =>
-                $"<http://127.0.0.1{context.Request.Path}?page={number}&page_size={size}>; page={number}; rel=\"{rel}\"";
+                $"<http://{context.Request.Host}{context.Request.Path}?page={number}&page_size={size}>; page={number}; rel=\"{rel}\"";
 
             var links = new List<string> { Link(1, "first") };
             if (page > 1)

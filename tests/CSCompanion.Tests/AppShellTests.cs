@@ -126,6 +126,14 @@ namespace CSCompanion.Tests
 
                 Visible<LoginPage>(stand);
                 Assert.Null(failure);
+
+                // So does a paged list that the server refuses.
+                stand.Login("nurse", "Passw0rd1");
+                stand.Run("open Messages");
+                stand.StopServer();
+                stand.StartServer();
+                stand.Run("row Unread");
+                Visible<LoginPage>(stand);
             }
         }
 

@@ -130,5 +130,37 @@ namespace CSCompanion.Tests
 
             Assert.Equal(new[] { "/api/core/messages/Unread", "/api/core/messages/Unread?page_size=2&page=2" }, requested);
         }
+
+        [Fact]
+        public async Task AnErrorAnswerRaisesItsStatusWhateverItsBody()
+        {
+            var client = await CreateClient(new LoginHandler());
+            client.AddEndpoint("Test", "Save", "/api/core/save");
+            client.AddEndpoint("Test", "List", "/api/core/list");
+
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://localhost:5080/");
+                listener.Start();
+                var serving = Task.Run(async () =>
+                {
+                    foreach (var status in new[] { 400, 404 })
+                    {
+                        var context = await listener.GetContextAsync();
+                        context.Response.StatusCode = status;
+                        context.Response.ContentType = "text/html";
+                        var body = Encoding.UTF8.GetBytes("<html><body>Refused</body></html>");
+                        await context.Response.OutputStream.WriteAsync(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                });
+
+                var refused = await Assert.ThrowsAsync<TeltaLor.Client.Exceptions.ModelStateException>(() => client.Post("Test", "Save", new TeltaLorWebApiClientHttpParms { Payload = "{}" }));
+                Assert.Equal("Bad Request", refused.Message);
+                var missing = await Assert.ThrowsAsync<HttpRequestException>(() => client.Get<PageModel, List<object>>("Test", "List"));
+                Assert.Contains("404", missing.Message);
+                await serving;
+            }
+        }
     }
 }

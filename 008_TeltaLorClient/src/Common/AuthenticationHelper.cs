@@ -143,9 +143,9 @@ namespace TeltaLor.Client.Common
                     }
                     throw new ApplicationException(em);
                 }
+                // An empty JSON object is no successful login either.
+                throw new ApplicationException(EXCEPTION_MESSAGE_DEFAULT);
             }
-            // An empty JSON object with a non-success result falls through and is returned without
-            // a token.
             return loginResult;
         }
         private async Task<string> SingleSignOn()
@@ -153,11 +153,11 @@ namespace TeltaLor.Client.Common
             var token = "";
             var sb = new StringBuilder(this._protocol + "://").Append(_serverApi).Append(SSO_PATH).Append(_options.AuthorizationOptions.SSOToken);
             var httpClient = _httpMessageHandler == null
-                             ? new HttpClient()
+                             ? new HttpClient(new HttpClientHandler() { AllowAutoRedirect = false })
                              : new HttpClient(_httpMessageHandler);
             var response = await httpClient.GetAsync(sb.ToString());
             // A 302 is accepted because the SSO endpoint may redirect while setting the cookie.
-            // This works only when the handler does not follow redirects.
+            // This works only when the handler does not follow redirects, as the default one here.
             if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Found)
             {
                 try

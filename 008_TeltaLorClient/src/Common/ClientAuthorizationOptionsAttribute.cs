@@ -29,11 +29,11 @@ namespace TeltaLor.Client.Common
             }
             else if (!string.IsNullOrEmpty(clientOptions.AuthToken) && clientOptions.FacilityId == Guid.Empty)
             {
-                return new ValidationResult("A facility id is required for AuthToken authorization.", new List<string> { "FaciityId" });
+                return new ValidationResult("A facility id is required for AuthToken authorization.", new List<string> { "FacilityId" });
             }
             else if (!string.IsNullOrEmpty(clientOptions.SSOToken) && clientOptions.FacilityId == Guid.Empty)
             {
-                return new ValidationResult("A facility id is required for SSOToken authorization.", new List<string> { "FaciityId" });
+                return new ValidationResult("A facility id is required for SSOToken authorization.", new List<string> { "FacilityId" });
             }
             return ValidationResult.Success;
         }

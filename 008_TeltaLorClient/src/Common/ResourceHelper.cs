@@ -40,11 +40,12 @@ namespace TeltaLor.Client.Common {
         }
 
         /// <summary>
-        /// The stream is not disposed here; a missing resource gives a null stream.
+        /// A missing resource gives a null stream.
         /// </summary>
         public static byte[] ReadEmbeddedResourceBytes(string resourceName, Assembly assembly) {
-            Stream stream = assembly.GetManifestResourceStream(resourceName);
-            return stream.ToByteArray();
+            using (Stream stream = assembly.GetManifestResourceStream(resourceName)) {
+                return stream.ToByteArray();
+            }
         }//end
     }//end class
 }

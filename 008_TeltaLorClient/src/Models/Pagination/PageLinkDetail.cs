@@ -32,13 +32,14 @@ namespace TeltaLor.Client.Models.Pagination
                         var tst = _regexp.Match(bad_url);
                         if ( tst != null && !string.IsNullOrEmpty(tst.Value))
                         {
-                            this.Link = bad_url.Replace(tst.Value, "");
+                            // Only the path is kept, as below: the query and the closing '>' go.
+                            this.Link = bad_url.Replace(tst.Value, "").Split('?', '>')[0];
                         }
                         else
                         {
-                            // Substring(1) drops the leading '<'. A relative or malformed URL
-                            // throws UriFormatException.
-                            var good_url = new Uri(bad_url.Substring(1));
+                            // Substring(1) drops the leading '<' and TrimEnd the closing '>'. A
+                            // relative or malformed URL throws UriFormatException.
+                            var good_url = new Uri(bad_url.Substring(1).TrimEnd('>'));
                             if (good_url != null)
                             {
                                 this.Link = good_url.AbsolutePath;
