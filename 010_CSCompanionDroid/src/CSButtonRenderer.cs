@@ -133,9 +133,8 @@ namespace CSCompanion.Droid
                     return GravityFlags.Start;
 
                 case TextAlignment.End:
-                    // End maps to the absolute Right, while Start maps to the layout-relative
-                    // Start.
-                    return GravityFlags.Right;
+                    // End maps to the layout-relative End, as Start does to Start.
+                    return GravityFlags.End;
                 default:
                     return GravityFlags.Center;
             }

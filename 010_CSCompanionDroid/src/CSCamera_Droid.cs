@@ -40,7 +40,8 @@ namespace CSCompanion.Droid
                 // This must be cleared before the second decode, or that decode returns no bitmap.
                 options.InJustDecodeBounds = false;
                 // The full-size bitmap is decoded into memory before it is scaled down.
-                var bm = Bitmap.CreateScaledBitmap(BitmapFactory.DecodeFile(theFile.Path, options), photoSize.Width, photoSize.Height, true);
+                var fullBitmap = BitmapFactory.DecodeFile(theFile.Path, options);
+                var bm = Bitmap.CreateScaledBitmap(fullBitmap, photoSize.Width, photoSize.Height, true);
 
                 Matrix matrix = GetMatrixFor(theFile.Path);
                 // For 90 degree orientations, width and height are swapped in the resulting
@@ -53,6 +54,10 @@ namespace CSCompanion.Droid
                     rotatedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
                     photoData = stream.ToArray();
                 }
+                // The bitmaps' native memory is released now rather than left to the collector.
+                fullBitmap.Recycle();
+                bm.Recycle();
+                rotatedBitmap.Recycle();
 				return photoData;
             }
             catch (Exception ex)

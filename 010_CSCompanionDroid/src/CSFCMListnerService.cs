@@ -40,7 +40,7 @@ namespace CSCompanion.Droid
             // The builder uses the channel id from MainActivity, which must exist before this runs
             // on Android 8 and later.
             var notificationBuilder = new NotificationCompat.Builder(this, MainActivity.NOTIFICATION_CHANNEL_ID)
-                                          .SetSmallIcon(2131165540)
+                                          .SetSmallIcon(Resource.Drawable.push_notification_icn)
                                           .SetContentTitle(title)
                                           .SetContentText(body)
                                           .SetAutoCancel(true)
