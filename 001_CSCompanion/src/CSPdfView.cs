@@ -18,7 +18,7 @@ namespace CSCompanion
         /// this class.
         /// </summary>
         public static readonly BindableProperty LocalPathProperty =
-            BindableProperty.Create("LocalPath", typeof(string), typeof(Label), string.Empty,
+            BindableProperty.Create("LocalPath", typeof(string), typeof(CSPdfView), string.Empty,
                 BindingMode.TwoWay, null, null, (b, oldValue, newValue) =>
                 {
                 }, null, null);

@@ -65,8 +65,7 @@ namespace CSCompanion
 
         private void SubscribeToCartResult()
         {
-            // Each handler unsubscribes only its own message, so after a success the failure
-            // subscription stays until OnAppearing subscribes again.
+            // Each handler unsubscribes both messages, so the next OnAppearing subscribes afresh.
             MessagingCenter.Subscribe<CartManager, List<Cart>>
                 (this,
                 "SuccessfulCartsResult",
@@ -76,6 +75,7 @@ namespace CSCompanion
                     () =>
                     {
                         MessagingCenter.Unsubscribe<CartManager, List<Cart>>(this, "SuccessfulCartsResult");
+                        MessagingCenter.Unsubscribe<CartManager>(this, "UnsuccessfulCartsResult");
                         // IsRefreshing is not cleared here, so PrepareCartsForDisplay is relied on
                         // to end the refresh state.
                         _vmCarts.PrepareCartsForDisplay(carts);
@@ -92,6 +92,7 @@ namespace CSCompanion
                   {
                       _vmCarts.IsRefreshing = false;
                       MessagingCenter.Unsubscribe<CartManager>(this, "UnsuccessfulCartsResult");
+                      MessagingCenter.Unsubscribe<CartManager, List<Cart>>(this, "SuccessfulCartsResult");
                       // On failure the page hands control back to the main page instead of showing
                       // an empty list.
                       MessagingCenter.Send(new DefaultMessagingCenterSender(), "ShowMainPage");

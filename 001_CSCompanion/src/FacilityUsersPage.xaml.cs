@@ -35,6 +35,8 @@ namespace CSCompanion
 			base.OnDisappearing();
 			MessagingCenter.Unsubscribe<FacilityUserManager, List<FacilityUser>> (
 				this, "SuccessfulFacilityUsersResult");
+			MessagingCenter.Unsubscribe<FacilityUserManager> (
+				this, "UnsuccessfulFacilityUsersResult");
 		}
 
 		void OnUserSelected(object sender, ItemTappedEventArgs e)

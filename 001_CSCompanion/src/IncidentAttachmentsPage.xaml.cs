@@ -107,6 +107,8 @@ namespace CSCompanion
 				{
 					Device.BeginInvokeOnMainThread(() =>
 					{
+						// One result per delete: the next delete subscribes again.
+						MessagingCenter.Unsubscribe<DocumentManager> (this, "SuccessfulDeleteDocumentResults");
 						//request updated doc list
 						_vmAttachments.IsRefreshing = true;
 						// The list subscription may have been removed when the page disappeared,

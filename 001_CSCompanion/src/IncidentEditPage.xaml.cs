@@ -105,6 +105,9 @@ namespace CSCompanion
 
         private void SubscribeToReportedBySelection()
         {
+			// A selection page left without a choice leaves its subscription; it goes first.
+			MessagingCenter.Unsubscribe<IncidentReportedBySelectionPage, VMFacilityUser>(
+				this, "IncidentReportedBySelected");
 			MessagingCenter.Subscribe<IncidentReportedBySelectionPage, VMFacilityUser>(
 				this, "IncidentReportedBySelected", (sender, user) =>
 				{

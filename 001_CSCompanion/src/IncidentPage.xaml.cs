@@ -59,6 +59,10 @@ namespace CSCompanion
 			base.OnDisappearing();
 			MessagingCenter.Unsubscribe<IncidentManager, IncidentDetail> (
 				this, "SuccessfulIncidentResult");
+			MessagingCenter.Unsubscribe<IncidentManager, List<IncidentType>> (
+				this, "SuccessfulRequestIncidentTypes");
+			MessagingCenter.Unsubscribe<DocumentManager, TeltaLor.Documents.Models.ViewModels.DocumentReferenceType> (
+				this, "SuccessfulRequestDocReferenceTypeResults");
 		}
 
 		protected override void OnAppearing()

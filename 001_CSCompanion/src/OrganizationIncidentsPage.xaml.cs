@@ -86,6 +86,8 @@ namespace CSCompanion
 
 		private void SubscribeToShowIncident()
 		{
+			// An earlier Add's subscription goes first, so each new incident is handled once.
+			MessagingCenter.Unsubscribe<IncidentEditPage, Guid>(this, "ShowIncident");
 			MessagingCenter.Subscribe<IncidentEditPage, Guid>(this, "ShowIncident", (sender, incidentId) =>
 			{
 				Device.BeginInvokeOnMainThread(() =>

@@ -48,6 +48,8 @@ namespace CSCompanion
 
         private void SubscribeToTaskManagerResult()
         {
+            // An earlier Save's subscription goes first, so each result is handled once.
+            MessagingCenter.Unsubscribe<OrganizationTaskManager>(this, "SuccessfulCompleteOrgTaskResult");
             MessagingCenter.Subscribe<OrganizationTaskManager>(this, "SuccessfulCompleteOrgTaskResult", (sender) =>
             {
                 Device.BeginInvokeOnMainThread(async () =>

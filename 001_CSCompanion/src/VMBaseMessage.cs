@@ -133,11 +133,10 @@ namespace CSCompanion
                 var bodySummary = "";
                 if(_message.Body!=null)
                 {
-                    // Bodies over 100 characters are cut to 99, not 100; a 101-character body
-                    // shows 99, while one of exactly 100 shows whole.
+                    // Bodies over 100 characters are cut to 100.
                     if(_message.Body.Length>100)
                     {
-                        bodySummary = _message.Body.Substring(0, 99);
+                        bodySummary = _message.Body.Substring(0, 100);
                     }
                     else
                     {

@@ -69,9 +69,7 @@ namespace CSCompanion
         public void PrepareCartsForDisplay(List<Cart> carts)
         {
             var selectedId = "";
-            // With no cached cart id, selectedId stays empty and, by string Contains rules, every
-            // non-null cart id matches the empty string only if reversed; here the check is
-            // selectedId.Contains(id), so an empty selectedId selects nothing unless a cart id is
+            // With no cached cart id, selectedId stays empty and selects nothing unless a cart id is
             // itself empty.
             if (_cacheManager.Contains("CartCacheId"))
             {
@@ -84,10 +82,8 @@ namespace CSCompanion
                 foreach (var cart in carts)
                 {
                     var vmCart = new VMCart(cart);
-                    // This is a substring test on the cached value, not equality: a cart whose id
-                    // appears anywhere inside the cached string is selected, so several carts can
-                    // come out selected.
-                    if (selectedId.Contains(vmCart.Id))
+                    // Only the cart whose id equals the cached one is selected.
+                    if (selectedId == vmCart.Id)
                     {
                         vmCart.Select();
                     }

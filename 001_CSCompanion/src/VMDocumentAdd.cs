@@ -65,10 +65,12 @@ namespace CSCompanion
             {
                 _formData.AttachmentStream = value;
 
-                // The whole stream is copied into memory for the preview; a single Read call can
-                // return fewer bytes than asked, which would leave the end of the buffer zeroed.
+                // The whole stream is copied into memory for the preview; Read is called until the
+                // buffer is full, since one call can return fewer bytes than asked.
                 _attachmentBytes = new byte[value.Length];
-                _formData.AttachmentStream.Read(_attachmentBytes, 0, _attachmentBytes.Length);
+                int read = 0, count;
+                while (read < _attachmentBytes.Length && (count = _formData.AttachmentStream.Read(_attachmentBytes, read, _attachmentBytes.Length - read)) > 0)
+                    read += count;
 
                 // The stream is rewound so the upload reads from the start; a stream that cannot
                 // seek would be sent already consumed.

@@ -69,14 +69,14 @@ namespace CSCompanion
         {
             List<VMFacilityUser> items = new List<VMFacilityUser>();
 
-            // An empty input sets the no-data flag; a non-empty one never clears it, so a flag set
-            // by an earlier empty load stays true.
+            // An empty input sets the no-data flag; a non-empty one clears it.
             if (users.Count < 1)
             {
                 this.DisplayNoDataFound = true;
             }
             else
             {
+                this.DisplayNoDataFound = false;
                 foreach (FacilityUser user in users.OrderBy(u => u.LastName))
                 {
                     items.Add(new VMFacilityUser(user));

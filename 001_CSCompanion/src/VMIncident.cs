@@ -225,6 +225,8 @@ namespace CSCompanion
             OnPropertyChanged("Number");
             OnPropertyChanged("Title");
             OnPropertyChanged("IncidentDateTime");
+            OnPropertyChanged("FormattedIncidentDateTime");
+            OnPropertyChanged("ReportedByName");
 
             OnPropertyChanged("IncidentType");
             OnPropertyChanged("Location");

@@ -121,6 +121,7 @@ namespace CSCompanion
                 SetProperty(ref _incidentType, value);
                 // A null type throws here, as the name is read from the value.
                 _incident.IncidentType = value.Name;
+                _incidentTypeLabel = value.Label;
                 OnPropertyChanged("IncidentTypeLabel");
             }
         }
