@@ -62,14 +62,14 @@ namespace CSCompanion
 			MessagingCenter.Subscribe<FacilityUserManager, List<FacilityUser>> (this,
 				"SuccessfulFacilityUsersResult", (sender, users) =>
 				{	
-					_vmUsers.PrepareUsersForDisplay(users);
+					Device.BeginInvokeOnMainThread(() => _vmUsers.PrepareUsersForDisplay(users));
 				});        
 			MessagingCenter.Subscribe<FacilityUserManager> (this,
 				"UnsuccessfulFacilityUsersResult", (sender) =>
 				{	
-					_vmUsers.IsRefreshing = false;
-					// On failure the spinner stops and the app is asked to return to its main
-					// page.
+					Device.BeginInvokeOnMainThread(() => _vmUsers.IsRefreshing = false);
+					// On failure the spinner stops on the main thread and the app is asked to
+					// return to its main page.
 					MessagingCenter.Send(new DefaultMessagingCenterSender(), "ShowMainPage");
 				});  
 		}

@@ -76,7 +76,7 @@ namespace CSCompanion
 
             MessagingCenter.Subscribe<OrganizationTaskManager, CSException>(this, "UnsuccessfulRequestOrgTaskResult", (sender, exception) =>
             {
-                _vmTasks.IsRefreshing = false;
+                Device.BeginInvokeOnMainThread(() => _vmTasks.IsRefreshing = false);
                 // A failed request sends the user back to the main page.
                 MessagingCenter.Send(new DefaultMessagingCenterSender(), "ShowMainPage");
             });
