@@ -21,6 +21,8 @@ namespace CompanionHost
         static UiThread s_ui;
         static int s_httpInFlight;
         static DateTime s_lastHttpActivity = DateTime.UtcNow;
+        static long s_compiledMethods;
+        static DateTime s_lastCompiling = DateTime.UtcNow;
 
         Page _appeared;
         object _alert;
@@ -127,7 +129,8 @@ namespace CompanionHost
 
         /// <summary>
         /// Waits until the app is idle: no UI work queued, no request in flight, no work waiting
-        /// for a thread, a moment of quiet, and the visible page told it appeared.
+        /// for a thread, no code being compiled (work running on a pool thread on a cold start, as
+        /// a first JSON conversion), a moment of quiet, and the visible page told it appeared.
         /// </summary>
         public void Settle(int timeoutMilliseconds = 20000)
         {
@@ -135,7 +138,14 @@ namespace CompanionHost
             while (DateTime.UtcNow < deadline)
             {
                 Thread.Sleep(20);
+                var compiled = System.Runtime.JitInfo.GetCompiledMethodCount();
+                if (compiled != s_compiledMethods)
+                {
+                    s_compiledMethods = compiled;
+                    s_lastCompiling = DateTime.UtcNow;
+                }
                 var last = Ui.LastActivity > s_lastHttpActivity ? Ui.LastActivity : s_lastHttpActivity;
+                last = s_lastCompiling > last ? s_lastCompiling : last;
                 if (Ui.Busy || Volatile.Read(ref s_httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0
                     || DateTime.UtcNow - last < TimeSpan.FromMilliseconds(200))
                     continue;
