@@ -1,5 +1,5 @@
 // Stand-in for the phone that runs the app: it starts the real App as MainActivity does
-// (010_CSCompanionDroid), keeps pages appearing and disappearing as the Forms renderer would,
+// (CSCompanion.Droid), keeps pages appearing and disappearing as the Forms renderer would,
 // shows alerts, and acts on the screen as a user does. The screen itself is rendered by ScreenText.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Stand-ins for the services the Android head registers with DependencyService (010_CSCompanionDroid):
+// Stand-ins for the services the Android head registers with DependencyService (CSCompanion.Droid):
 // the preferences cache, device information, sounds, the camera helper and the push-notification
 // token. They keep their state in the phone's data folder (CSCOMPANION_DATA).
 using System;
