@@ -46,11 +46,11 @@ namespace CSCompanion.Droid
 
             // APIs 19 to 22 check IsKeyguardSecure. API 23 and above use IsDeviceSecure, which
             // does not exist before API 23.
-            if ((int)Build.VERSION.SdkInt >= 19 && (int)Build.VERSION.SdkInt <= 22 && _keyguard.IsKeyguardSecure)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat && Build.VERSION.SdkInt <= BuildVersionCodes.LollipopMr1 && _keyguard.IsKeyguardSecure)
             {
                 isPasscodeSet = true;
             }
-            else if ((int)Build.VERSION.SdkInt >= 23 && _keyguard.IsDeviceSecure)
+            else if (Build.VERSION.SdkInt >= BuildVersionCodes.M && _keyguard.IsDeviceSecure)
             {
                 isPasscodeSet = true;
             }

@@ -64,7 +64,7 @@ namespace CSCompanion.Droid
 
 			// Runtime permission requests need API 23 or later; older devices grant manifest
 			// permissions at install time.
-			if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+			if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
 			{
 				RequestCameraPermission();
 				RequestInternetPermission();
@@ -116,7 +116,7 @@ namespace CSCompanion.Droid
 
 		private void CreateNotificationChannel()
 		{
-			if ((int)Android.OS.Build.VERSION.SdkInt < 26)
+			if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.O)
 			{
 				// Notification channels are new in API 26 (and not a part of the support lib!)
 				return;
