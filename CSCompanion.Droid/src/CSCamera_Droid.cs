@@ -35,7 +35,7 @@ namespace CSCompanion.Droid
                 BitmapFactory.DecodeFile(theFile.Path, options);
 
                 // Calculate new size
-                var photoSize = CSPhotoHelper.CalaculateNewSize(options.OutWidth, options.OutHeight, 512);
+                var photoSize = CSPhotoHelper.CalaculateNewSize(options.OutWidth, options.OutHeight, CSConstants.MaxSizeOfResidentPhoto);
 
                 // This must be cleared before the second decode, or that decode returns no bitmap.
                 options.InJustDecodeBounds = false;
