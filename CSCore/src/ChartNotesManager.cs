@@ -55,8 +55,8 @@ namespace CSCore
             // A patientId that is not a GUID throws here and is reported as "InternalException".
             var givenGuid = Guid.Parse(patientId);
             var service = await GetChartNoteService();
-            var theChartNoteCategories = await service.GetChartNotes(givenGuid);
-            MessagingCenter.Send<ChartNotesManager, List<ChartNote>>(this, "ChartNotesResult", theChartNoteCategories);
+            var theChartNotes = await service.GetChartNotes(givenGuid);
+            MessagingCenter.Send<ChartNotesManager, List<ChartNote>>(this, "ChartNotesResult", theChartNotes);
          }
          catch (System.Exception ex)
          {

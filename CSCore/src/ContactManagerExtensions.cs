@@ -87,10 +87,10 @@ namespace CSCore
             {
                 // Matching uses current-culture ignore-case, so results can vary with device
                 // culture. An item whose Name is null throws here.
-                var typeList = types.Where(t => t.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
-                if (typeList != null)
+                var lookupType = types.Where(t => t.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase)).FirstOrDefault();
+                if (lookupType != null)
                 {
-                    guid = typeList.Id;
+                    guid = lookupType.Id;
                 }
             }
             return guid;
@@ -105,10 +105,10 @@ namespace CSCore
             string name = "";
             if (types != null)
             {
-                var typeList = types.Where(t => t.Id == id).FirstOrDefault();
-                if (typeList != null)
+                var lookupType = types.Where(t => t.Id == id).FirstOrDefault();
+                if (lookupType != null)
                 {
-                    name = typeList.Name;
+                    name = lookupType.Name;
                 }
             }
             return name;

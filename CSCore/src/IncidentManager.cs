@@ -83,8 +83,8 @@ namespace CSCore
             try
             {
                 var incidentService = await GetIncidentService();
-                var incident = await incidentService.GetPatientsForIncident(incidentId);
-                MessagingCenter.Send(this, "SuccessfulRequestPatientsForIncident", incident);
+                var patients = await incidentService.GetPatientsForIncident(incidentId);
+                MessagingCenter.Send(this, "SuccessfulRequestPatientsForIncident", patients);
             }
             catch (Exception ex)
             {
