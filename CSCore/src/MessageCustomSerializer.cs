@@ -66,11 +66,11 @@ namespace CSCore
             {
                 // Both parts are trimmed, so "Smith, Ann" matches Smith and Ann. When two
                 // recipients share a name, the first one wins.
-                var x = _recipients.Where(r => r.FirstName.Trim() == firstName.Trim() && r.LastName.Trim() == lastName.Trim()).ToList();
+                var matches = _recipients.Where(r => r.FirstName.Trim() == firstName.Trim() && r.LastName.Trim() == lastName.Trim()).ToList();
 
-                if(x != null && x.Count > 0)
+                if(matches != null && matches.Count > 0)
                 {
-                    guid = x.FirstOrDefault().ContactGuid;
+                    guid = matches.FirstOrDefault().ContactGuid;
                 }
             }
 
