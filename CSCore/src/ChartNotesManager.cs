@@ -102,8 +102,7 @@ namespace CSCore
       async System.Threading.Tasks.Task<IChartNotesService> GetChartNoteService()
       {
          var client = await SecurityManager.GetClientApi();
-         var service = await client.ChartNotes();
-         return service;
+         return await client.ChartNotes();
       }
 
       void InitializeMessageCenterSubscriptions()

@@ -30,10 +30,8 @@ namespace CSCore
 
         void InitializeMessageCenterSubscriptions()
         {
-            MessagingCenter.Subscribe<SecurityManager, TeltaLor.Client.Models.UserInfo>(this, "UserInfoReceived", (sender, arg) =>
+            MessagingCenter.Subscribe<SecurityManager, TeltaLor.Client.Models.UserInfo>(this, "UserInfoReceived", (sender, sourceUserInfo) =>
             {
-                UserInfo sourceUserInfo = arg;
-
                 // Only the clock-related fields are copied; the clock is built from this model.
                 TeltaLor.Clock.UserInfoModel uim = new UserInfoModel();
                 uim.ClockOffsetDate = sourceUserInfo.ClockOffsetDate;

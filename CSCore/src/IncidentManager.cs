@@ -398,15 +398,13 @@ namespace CSCore
         private async Task<IIncidentService> GetIncidentService()
         {
             var api = await SecurityManager.GetClientApi();
-            var service = await api.Incidents();
-            return service;
+            return await api.Incidents();
         }
 
         private async Task<IContactService> GetContactService()
         {
             var api = await SecurityManager.GetClientApi();
-            var service = await api.Contacts();
-            return service;
+            return await api.Contacts();
         }
 
         /// <summary>

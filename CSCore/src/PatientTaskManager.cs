@@ -106,9 +106,7 @@ namespace CSCore
 		{
 			var teltaLorAdapter = await SecurityManager.GetClientApi();
 
-			var service = await teltaLorAdapter.PatientTasks();
-
-			return service;
+			return await teltaLorAdapter.PatientTasks();
 		}
 
 		private void InitializeMessageCenterSubscriptions()

@@ -149,9 +149,7 @@ namespace CSCore
 
         private PushToken BuildPushToken()
         {
-            PushToken deviceToken = null;
-
-            deviceToken = new PushToken();
+            PushToken deviceToken = new PushToken();
             var cacheManager = DependencyService.Get<ICacheManager>(DependencyFetchTarget.GlobalInstance);
             deviceToken.DeviceName = DependencyService.Get<IDeviceInfo>(DependencyFetchTarget.GlobalInstance).DeviceName();
             deviceToken.TeltaLorDeviceId = cacheManager.GetString("UUIDAppKey");

@@ -157,8 +157,7 @@ namespace CSCore
 
             sb.AppendLine("Function: " + functionName);
 
-            string s = GetErrorInfo();
-            sb.AppendLine(s);
+            sb.AppendLine(GetErrorInfo());
 
             return sb.ToString();
         }
