@@ -176,11 +176,11 @@ namespace CSCore
                 // when the inner trace is empty.
                 if (this.InnerException != null)
                 {
-                    if ((this.InnerException) is LorraVikServerException)
+                    if (this.InnerException is LorraVikServerException)
                     {
                         stackTrace = (this.InnerException as LorraVikServerException).ServerStackTrace;
                     }
-                    else if ((this.InnerException) is TeltaLor.Client.Exceptions.ModelStateException)
+                    else if (this.InnerException is TeltaLor.Client.Exceptions.ModelStateException)
                     {
                         stackTrace = (this.InnerException as ModelStateException).StackTrace;
                     }
@@ -212,10 +212,10 @@ namespace CSCore
 
             if (this.InnerException != null)
             {
-                if ((this.InnerException) is LorraVikServerException)
+                if (this.InnerException is LorraVikServerException)
                 {
                     StringBuilder sb = new StringBuilder();
-                    LorraVikServerException ex = (this.InnerException as LorraVikServerException);
+                    LorraVikServerException ex = this.InnerException as LorraVikServerException;
 
                     sb.Append("ExceptionType:" + ex.ServerExceptionType).AppendLine();
                     sb.Append("ExceptionMessage:" + ex.Message).AppendLine();
@@ -223,10 +223,10 @@ namespace CSCore
                     errMessage = sb.ToString();
 
                 }
-                else if ((this.InnerException) is TeltaLor.Client.Exceptions.ModelStateException)
+                else if (this.InnerException is TeltaLor.Client.Exceptions.ModelStateException)
                 {
                     StringBuilder sb = new StringBuilder();
-                    TeltaLor.Client.Exceptions.ModelStateException ex = (this.InnerException as TeltaLor.Client.Exceptions.ModelStateException);
+                    TeltaLor.Client.Exceptions.ModelStateException ex = this.InnerException as TeltaLor.Client.Exceptions.ModelStateException;
 
                     sb.Append("Model State Exception").AppendLine();
 
