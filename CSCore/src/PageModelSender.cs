@@ -6,7 +6,7 @@ namespace CSCore
     public class PageModelSender
     {
         /// <summary>
-        /// Relationship is None when the caller gives no paging relationship.
+        /// Relationship is Initial when the caller gives no paging relationship.
         /// </summary>
         public PageModelSender(PagingRelationship  rel = PagingRelationship.Initial)
         {
