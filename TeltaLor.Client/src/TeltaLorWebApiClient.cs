@@ -451,8 +451,8 @@ namespace TeltaLor.Client
         {
             // The config file is read as an embedded resource from the service's own assembly, not
             // from the caller's.
-            var asy = Assembly.GetAssembly(theService.GetType());
-            var jsonContent = ResourceHelper.ReadEmbeddedResource(configFileName, asy);
+            var assembly = Assembly.GetAssembly(theService.GetType());
+            var jsonContent = ResourceHelper.ReadEmbeddedResource(configFileName, assembly);
             var endPoints = JsonConvert.DeserializeObject<List<TeltaLorApiEndpoint>>(jsonContent);
             foreach (var endPoint in endPoints)
             {
@@ -580,12 +580,12 @@ namespace TeltaLor.Client
                     message = !string.IsNullOrEmpty(responseContent) ? responseContent : message;
                 }
 
-                var ex2 = new LorraVikServerException(message);
-                ex2.ServerExceptionType = type;
-                ex2.ServerStackTrace = stack;
-                Trace.WriteLine(TraceHelper.Message(ex2));
+                var ex = new LorraVikServerException(message);
+                ex.ServerExceptionType = type;
+                ex.ServerStackTrace = stack;
+                Trace.WriteLine(TraceHelper.Message(ex));
 
-                throw ex2;
+                throw ex;
             }
         }
 

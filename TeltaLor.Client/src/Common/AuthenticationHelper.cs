@@ -135,13 +135,13 @@ namespace TeltaLor.Client.Common
                 var loginResponse = JObject.Parse(content);
                 if (loginResponse.Count > 0)
                 {
-                    var em = EXCEPTION_MESSAGE_DEFAULT;
+                    var errorMessage = EXCEPTION_MESSAGE_DEFAULT;
                     JToken errorMessageToken = loginResponse[EXCEPTION_MESSAGE_KEY];
                     if (errorMessageToken != null && !string.IsNullOrEmpty(errorMessageToken.ToString()))
                     {
-                        em = errorMessageToken.ToString();
+                        errorMessage = errorMessageToken.ToString();
                     }
-                    throw new ApplicationException(em);
+                    throw new ApplicationException(errorMessage);
                 }
                 // An empty JSON object is no successful login either.
                 throw new ApplicationException(EXCEPTION_MESSAGE_DEFAULT);

@@ -76,25 +76,25 @@ namespace TeltaLor.Client.Configuration
         private static bool CurrentVersionBetween(string minVersion, string maxVersion)
         {
             var isValid = false;
-            var c1 = 0;
-            var c2 = 0;
+            var maxComparison = 0;
+            var minComparison = 0;
             var myVersion = new Version(_clientVersion);
             Version maxVer = null;
             Version minVer = null;
             if (minVersion != null && minVersion.Length > 0)
             {
                 minVer = new Version(minVersion);
-                c2 = myVersion.CompareTo(minVer);
+                minComparison = myVersion.CompareTo(minVer);
             }
             //Otherwise there is no minimum requirement for the version
             if (maxVersion != null && maxVersion.Length > 0)
             {
                 maxVer = new Version(maxVersion);
-                c1 = myVersion.CompareTo(maxVer);
+                maxComparison = myVersion.CompareTo(maxVer);
             }
             //Otherwise there is no maximum 
             //so let's check it
-            if (c2 >= 0 && c1 <= 0)
+            if (minComparison >= 0 && maxComparison <= 0)
             {
                 isValid = true;
             }

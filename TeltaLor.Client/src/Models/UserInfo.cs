@@ -90,8 +90,8 @@ namespace TeltaLor.Client.Models
 
             // Lookup lowercases the name, so keys must be stored in lowercase; a key stored as
             // "Beta" is never found.
-            var f2 = feature.ToLower();
-            return Features.ContainsKey(f2) && Features[f2];
+            var featureKey = feature.ToLower();
+            return Features.ContainsKey(featureKey) && Features[featureKey];
         }
 
         public string OrganizationHomeUrl()

@@ -29,11 +29,11 @@ namespace TeltaLor.Client.Models.Pagination
                     {
                         // Segment 0 is the URL wrapped in angle brackets.
                         var bad_url = linkParts[i];
-                        var tst = _regexp.Match(bad_url);
-                        if ( tst != null && !string.IsNullOrEmpty(tst.Value))
+                        var localHostMatch = _regexp.Match(bad_url);
+                        if ( localHostMatch != null && !string.IsNullOrEmpty(localHostMatch.Value))
                         {
                             // Only the path is kept, as below: the query and the closing '>' go.
-                            this.Link = bad_url.Replace(tst.Value, "").Split('?', '>')[0];
+                            this.Link = bad_url.Replace(localHostMatch.Value, "").Split('?', '>')[0];
                         }
                         else
                         {
