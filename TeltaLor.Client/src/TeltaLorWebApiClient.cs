@@ -267,8 +267,8 @@ namespace TeltaLor.Client
                 CheckForTeltaLorInternalServerException(response, content);                
                 response.EnsureSuccessStatusCode();
 
-                var serializedContent = CSJsonConvert.Deserialize<U>(content);
-                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
+                var deserializedContent = CSJsonConvert.Deserialize<U>(content);
+                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, deserializedContent);
 
                 // ChangeType only returns pm unchanged when T is exactly PageModel, which the
                 // check above guarantees.
@@ -292,8 +292,8 @@ namespace TeltaLor.Client
                 CheckForTeltaLorInternalServerException(response, content);
                 response.EnsureSuccessStatusCode();
 
-                var serializedContent = CSJsonConvert.Deserialize<U>(content);
-                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
+                var deserializedContent = CSJsonConvert.Deserialize<U>(content);
+                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, deserializedContent);
 
                 // The cast fails at runtime if T is a subclass of PageModel, because
                 // CapturePagingHeaders returns a PageModel.
@@ -315,8 +315,8 @@ namespace TeltaLor.Client
                 CheckForTeltaLorInternalServerException(response, content);
                 response.EnsureSuccessStatusCode();
 
-                var serializedContent = CSJsonConvert.Deserialize<U>(content);
-                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
+                var deserializedContent = CSJsonConvert.Deserialize<U>(content);
+                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, deserializedContent);
 
                 return (T)pm;
             }
@@ -336,8 +336,8 @@ namespace TeltaLor.Client
                 CheckForTeltaLorInternalServerException(response, content);
                 response.EnsureSuccessStatusCode();
 
-                var serializedContent = CSJsonConvert.Deserialize<U>(content);
-                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
+                var deserializedContent = CSJsonConvert.Deserialize<U>(content);
+                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, deserializedContent);
 
                 return (T)pm;
             }
@@ -357,8 +357,8 @@ namespace TeltaLor.Client
                 CheckForTeltaLorInternalServerException(response, content);
                 response.EnsureSuccessStatusCode();
 
-                var serializedContent = CSJsonConvert.Deserialize<U>(content);
-                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
+                var deserializedContent = CSJsonConvert.Deserialize<U>(content);
+                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, deserializedContent);
 
                 return (T)pm;
             }
@@ -380,8 +380,8 @@ namespace TeltaLor.Client
                 CheckForTeltaLorInternalServerException(response, content);
                 response.EnsureSuccessStatusCode();
 
-                var serializedContent = CSJsonConvert.Deserialize<U>(content);
-                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, serializedContent);
+                var deserializedContent = CSJsonConvert.Deserialize<U>(content);
+                PageModel pm = PagingUtility.CapturePagingHeaders(response.Headers, deserializedContent);
 
                 return (T)pm;
             }

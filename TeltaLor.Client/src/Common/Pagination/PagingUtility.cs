@@ -12,10 +12,10 @@ namespace TeltaLor.Client.Common.Pagination {
         /// Wraps one page of content with the paging headers X-Page, X-Page-Size, X-Total-Count and
         /// Link. First throws if any of these headers is absent.
         /// </summary>
-        public static PageModel CapturePagingHeaders<U>(HttpResponseHeaders respHeaders, U serializedContent) {
+        public static PageModel CapturePagingHeaders<U>(HttpResponseHeaders respHeaders, U deserializedContent) {
             var p = new PageModel();
             // Null when the content is not an enumerable of reference types.
-            p.CurrentPage = serializedContent as IEnumerable<dynamic>;
+            p.CurrentPage = deserializedContent as IEnumerable<dynamic>;
             var respPage = respHeaders.First(h => h.Key == "X-Page").Value.FirstOrDefault();
             // A header present with no value gives null, which converts to 0.
             p.CurrentPageNumber = Convert.ToInt32(respPage);
