@@ -41,23 +41,23 @@ namespace TeltaLor.Client
         /// <summary>
         /// Returns the raw response body without deserialising it.
         /// </summary>
-        Task<byte[]> GetBytes(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
-        Task<string> Get(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
-        Task<T> Get<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        Task<byte[]> GetBytes(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        Task<string> Get(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        Task<T> Get<T>(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
         //paging specific
         /// <summary>
         /// U is the type the body is read into; only T = PageModel returns a result.
         /// </summary>
-        Task<T> Get<T, U>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
+        Task<T> Get<T, U>(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters = null);
         
-        Task<string> Post(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
-        Task<T> Post<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<string> Post(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<T> Post<T>(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters);
 
-        Task<string> Put(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
-        Task<T> Put<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<string> Put(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<T> Put<T>(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters);
 
-        Task<string> Delete(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
-        Task<T> Delete<T>(string controllerName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<string> Delete(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters);
+        Task<T> Delete<T>(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters);
 
         /// <summary>
         /// The navigation methods take a page model from an earlier paged call and fetch the page
