@@ -79,8 +79,7 @@ namespace TeltaLor.Client
 
         public static async Task<TeltaLorWebApiClient> Create(TeltaLorWebApiClientOptions options)
         {
-            var client = await Create(options, new HttpClientHandler() { AllowAutoRedirect = false});
-            return client;
+            return await Create(options, new HttpClientHandler() { AllowAutoRedirect = false});
         }
 
         public static async Task<TeltaLorWebApiClient> Create(TeltaLorWebApiClientOptions options, HttpClientHandler httpClientHandler)
@@ -497,18 +496,14 @@ namespace TeltaLor.Client
         private async Task<HttpResponseMessage> Request(string url)
         {
             var httpClient = Authentication.GetHttpClient(url);
-            var response = await httpClient.GetAsync(url);
-
-            return response;
+            return await httpClient.GetAsync(url);
         }
 
         private async Task<HttpResponseMessage> Request(string moduleName, string pathName, TeltaLorWebApiClientHttpParms parameters = null)
         {
             var url = GetUrl(moduleName, pathName, parameters);
             Trace.WriteLine(TraceHelper.Message(moduleName, pathName, url, parameters));
-            var response = await Request(url);
-
-            return response;
+            return await Request(url);
         }
 
         private void CheckForTeltaLorModelStateErrors(HttpResponseMessage response, string responseContent)

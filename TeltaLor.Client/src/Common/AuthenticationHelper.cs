@@ -70,8 +70,7 @@ namespace TeltaLor.Client.Common
             }
             else
             {
-                var ssoToken = await SingleSignOn();
-                AuthToken = ssoToken;
+                AuthToken = await SingleSignOn();
                 FacilityId = _options.AuthorizationOptions.FacilityId;
             }
         }

@@ -12,16 +12,13 @@ namespace TeltaLor.Client.Common
         public static JsonSerializerSettings _jss = null;
         public static T Deserialize<T>(string sourceString)
         {
-            T retVal;
-            retVal = default(T);
             // Lazy initialization without locking, so concurrent first calls may each build the
             // settings.
             if (_jss == null)
             {
                 InitializeSettings();
             }
-            retVal = JsonConvert.DeserializeObject<T>(sourceString, _jss);
-            return retVal;
+            return JsonConvert.DeserializeObject<T>(sourceString, _jss);
         }
 
         public static string Serialize(Object obj)
