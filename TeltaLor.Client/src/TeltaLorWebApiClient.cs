@@ -405,7 +405,7 @@ namespace TeltaLor.Client
             // Upload takes no querystring parameters, so template placeholders in the endpoint
             // stay unreplaced.
             var url = GetUrl(moduleName, pathName);
-            Trace.WriteLine(TraceHelper.Message(moduleName, pathName, url, (TeltaLorWebApiClientHttpParms)null));
+            Trace.WriteLine(TraceHelper.Message(moduleName, pathName, url, null));
 
             var httpClient = Authentication.GetHttpClient(url);
             HttpContent fileStreamContent = new StreamContent(attachment);
