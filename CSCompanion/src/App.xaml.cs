@@ -199,7 +199,7 @@ namespace CSCompanion
             
         {
           
-            if ((MainPage == null || MainPage.GetType() != typeof(CSMasterDetailPage)))
+            if (MainPage == null || MainPage.GetType() != typeof(CSMasterDetailPage))
             {
                 
                 _masterDetailPage = new CSMasterDetailPage();

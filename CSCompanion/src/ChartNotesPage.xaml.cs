@@ -110,7 +110,7 @@ namespace CSCompanion
             _vmChartNotes.IsRefreshing = true;
             MessagingCenter.Send(new DefaultMessagingCenterSender(),
                 PubSubTopic.RequestChartNotes,
-                ((ModelBase)_resident).Id);
+                _resident.Id);
         }
 
 

@@ -46,7 +46,7 @@ namespace CSCompanion
 
         async void OnDelete(object sender, System.EventArgs args)
 		{
-            var mi = ((MenuItem)sender);
+            var mi = (MenuItem)sender;
             // The menu item's CommandParameter must carry the document's Guid, or the cast throws.
             Guid id = (Guid)mi.CommandParameter;
             DocumentReference attach = _vmAttachments.GetDocumentDetail(id);

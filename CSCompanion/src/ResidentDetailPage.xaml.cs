@@ -74,7 +74,7 @@ namespace CSCompanion
 		/// </summary>
 		async void TakePhoto()
 		{
-			await (CrossMedia.Current.Initialize ());
+			await CrossMedia.Current.Initialize ();
 			if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported) 
 			{
 				await this.DisplayAlert (AlertResources.Application_Title, AlertResources.No_Permission_Camera, AlertResources.Label_Ok);
