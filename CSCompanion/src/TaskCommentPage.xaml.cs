@@ -12,7 +12,7 @@ namespace CSCompanion
 
         /// <summary>
         /// Opens the comment form for one task; saving marks it completed with a recorded value
-        /// (Action 1) and sends it for completion.
+        /// (the Close action) and sends it for completion.
         /// </summary>
         public TaskCommentPage(OrganizationTask theTask)
         {
@@ -49,7 +49,7 @@ namespace CSCompanion
             dynamic validation = _vmTaskComment.ValidData();
             if (validation.dataValid)
             {
-                _vmTaskComment.TheTask.Action = 1;
+                _vmTaskComment.TheTask.Action = (int)OrganizationTaskAction.Close;
                 // Subscribe before sending so a fast result from the task manager is not missed.
                 SubscribeToTaskManagerResult();
                 MessagingCenter.Send(new DefaultMessagingCenterSender(), "CompleteOrganizationTask", _vmTaskComment.TheTask);

@@ -11,8 +11,8 @@ namespace CSCompanion
         private VMTaskException _vmTaskException;
 
         /// <summary>
-        /// Records an exception for a task; saving sets Action 2 and sends it through the same
-        /// completion path as a comment.
+        /// Records an exception for a task; saving sets the CloseIncomplete action and sends it
+        /// through the same completion path as a comment.
         /// </summary>
         public TaskExceptionPage(OrganizationTask theTask)
         {
@@ -39,7 +39,7 @@ namespace CSCompanion
             }
             else
             {
-                _vmTaskException.TheTask.Action = 2;
+                _vmTaskException.TheTask.Action = (int)OrganizationTaskAction.CloseIncomplete;
                 // Subscribing before the send keeps a quick reply from arriving with no listener.
                 SubscribeToTaskManagerResult();
                 MessagingCenter.Send(new DefaultMessagingCenterSender(), "CompleteOrganizationTask", _vmTaskException.TheTask);
