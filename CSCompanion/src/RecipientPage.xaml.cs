@@ -15,15 +15,14 @@ namespace CSCompanion
 		VMMessageRecipients _vmRecipients;
 
 		/// <summary>
-		/// The toolbar item labelled "Apply" is held in a variable named cancelItem; it sends the
-		/// selection and closes the page.
+		/// The toolbar item labelled "Apply" sends the selection and closes the page.
 		/// </summary>
 		public RecipientPage ()
 		{
-			var applyItem = new ToolbarItem ("Select All", "", OnSelectAll, ToolbarItemOrder.Primary);
+			var selectAllItem = new ToolbarItem ("Select All", "", OnSelectAll, ToolbarItemOrder.Primary);
+			ToolbarItems.Add (selectAllItem);
+			var applyItem = new ToolbarItem ("Apply", "", OnApply, ToolbarItemOrder.Primary);
 			ToolbarItems.Add (applyItem);
-			var cancelItem = new ToolbarItem ("Apply", "", OnApply, ToolbarItemOrder.Primary);
-			ToolbarItems.Add (cancelItem);
 			_vmRecipients = new VMMessageRecipients ();
 			InitializeComponent ();
 			BindingContext = _vmRecipients;

@@ -12,8 +12,8 @@ namespace CSCompanion
 
         public UserNotificationCommentPage(UserNotification userNotification)
         {
-            ToolbarItem saveTaskCommentBarButton = new ToolbarItem("Save", "", OnSubmit);
-            ToolbarItems.Add(saveTaskCommentBarButton);
+            ToolbarItem saveCommentBarButton = new ToolbarItem("Save", "", OnSubmit);
+            ToolbarItems.Add(saveCommentBarButton);
 
             _vmComment = new VMUserNotificationComment(userNotification);
             InitializeComponent();
