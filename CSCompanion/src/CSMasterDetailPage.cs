@@ -75,10 +75,10 @@ namespace CSCompanion
                 Page thePage = null;
 
                 var menuItemId = cacheManager.GetInt("MenuHasBeenChoosen");
-                var cSMenuItem = App.MenuManager.GetMenuItem(menuItemId);
-                if (cSMenuItem != null)
+                var menuItem = App.MenuManager.GetMenuItem(menuItemId);
+                if (menuItem != null)
                 {
-                    var pageType = Type.GetType(cSMenuItem.TargetPage);
+                    var pageType = Type.GetType(menuItem.TargetPage);
                     if (pageType != null)
                     {
 
