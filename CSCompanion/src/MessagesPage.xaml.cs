@@ -72,8 +72,8 @@ namespace CSCompanion
         private void Refresh()
         {
             _vmMessages.IsRefreshing = true;
-            // A relationship of none asks for the first or current page without following a paging
-            // link.
+            // The Initial relationship asks for the first or current page without following a
+            // paging link.
             MessagingCenter.Send(new PageModelSender(PagingRelationship.Initial), _pubsubTopic);
         }
 
