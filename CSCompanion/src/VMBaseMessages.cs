@@ -11,7 +11,7 @@ namespace CSCompanion
         private const String _DETAIL = "Detail";
 
         protected IList<VMBaseMessage> _messages;
-        protected bool _dataAvailable;
+        protected bool _displayNoDataFound;
 
         public VMBaseMessages() : base()
         {
@@ -25,8 +25,8 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value, nameof(DisplayNoDataFound)); }
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value, nameof(DisplayNoDataFound)); }
         }
 
         //*****************************************************
@@ -67,8 +67,7 @@ namespace CSCompanion
             }
             Messages = vmMessages;
 
-            // DisplayNoDataFound is true exactly when no messages are left to show; despite the
-            // backing field's name, true means the empty state.
+            // DisplayNoDataFound is true exactly when no messages are left to show.
             if (Messages != null && Messages.Count > 0)
             {
                 //messages are available

@@ -11,7 +11,7 @@ namespace CSCompanion
     public class VMCarts : VMBase
     {
         private IList<VMCart> _carts;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
         private bool _isRefreshing;
 
         private ICacheManager _cacheManager;
@@ -45,8 +45,8 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value, nameof(DisplayNoDataFound)); }
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value, nameof(DisplayNoDataFound)); }
         }
 
 

@@ -15,7 +15,7 @@ namespace CSCompanion
     public class VMChartNotes : VMBase
     {
         private IList<VMChartNote> _chartNotes;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
         private bool _isRefreshing;
         private String _residentsName;
         private bool _userCanAdd;
@@ -48,8 +48,8 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value, nameof(DisplayNoDataFound)); }
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value, nameof(DisplayNoDataFound)); }
         }
 
         public String ResidentsName

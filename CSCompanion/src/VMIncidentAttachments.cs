@@ -17,7 +17,7 @@ namespace CSCompanion
     {
         private IList<VMDocument> _attachments;
         private DocumentReferenceType _docRefType;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
         private bool _isRefreshing;
         private bool _userCanAdd;
         private bool _userCanDelete;
@@ -58,8 +58,8 @@ namespace CSCompanion
         //-------------------------------------
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value); }
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value); }
         }
 
         //-------------------------------------

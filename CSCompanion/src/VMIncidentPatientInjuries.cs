@@ -11,7 +11,7 @@ namespace CSCompanion
     {
         private IList<VMIncidentPatientInjury> _injuries;
         private string _residentsName;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
 
         public VMIncidentPatientInjuries()
         {
@@ -27,15 +27,14 @@ namespace CSCompanion
         }
 
         /// <summary>
-        /// True means there is nothing to show, which is the opposite of what the field name
-        /// suggests.
+        /// True means there is nothing to show.
         /// </summary>
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
+            get { return _displayNoDataFound; }
             set
             {
-                this.SetProperty(ref _dataAvailable, value);
+                this.SetProperty(ref _displayNoDataFound, value);
             }
         }
 

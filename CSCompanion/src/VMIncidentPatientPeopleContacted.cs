@@ -12,14 +12,14 @@ namespace CSCompanion
     public class VMIncidentPatientPeopleContacted : VMBase
     {
         private IList<VMIncidentPatientPersonContacted> _peopleContacted;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
         private bool _isRefreshing;
         private bool _userCanAdd;
         private string _residentsName;
 
         public VMIncidentPatientPeopleContacted()
         {
-            this._dataAvailable = false;
+            this._displayNoDataFound = false;
             this._isRefreshing = false;
             // Adding contacts needs both of these rights, as UserHasRights reports them.
             var rights = new List<SecurityRight>() { SecurityRight.IncidentReportingManagement, SecurityRight.Contacts };
@@ -51,10 +51,10 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
+            get { return _displayNoDataFound; }
             set
             {
-                this.SetProperty(ref _dataAvailable, value);
+                this.SetProperty(ref _displayNoDataFound, value);
             }
         }
 

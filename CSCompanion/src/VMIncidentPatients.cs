@@ -16,16 +16,16 @@ namespace CSCompanion
         private IList<VMResidentDetail> _affectedResidents;
         private IList<VMResidentDetail> _unaffectedResidents;
         private List<ResidentSummary> _residents;
-        private bool _affectedAvailable;
-        private bool _uaffectedAvailable;
+        private bool _displayNoAffectedFound;
+        private bool _displayNoUnaffectedFound;
         private bool _isRefreshing;
         private bool _userCanAdd;
 
         public VMIncidentPatients()
         {
             this._patientDetails = new List<IncidentPatientDetail>();
-            this._affectedAvailable = false;
-            this._uaffectedAvailable = false;
+            this._displayNoAffectedFound = false;
+            this._displayNoUnaffectedFound = false;
 
             var userInfo = SecurityManager.UserInfo;
             // The add right is read once, when the object is built.
@@ -48,19 +48,19 @@ namespace CSCompanion
 
         public bool DisplayNoAffectedFound
         {
-            get { return _affectedAvailable; }
+            get { return _displayNoAffectedFound; }
             set
             {
-                this.SetProperty(ref _affectedAvailable, value);
+                this.SetProperty(ref _displayNoAffectedFound, value);
             }
         }
 
         public bool DisplayNoUnAffectedFound
         {
-            get { return _uaffectedAvailable; }
+            get { return _displayNoUnaffectedFound; }
             set
             {
-                this.SetProperty(ref _uaffectedAvailable, value);
+                this.SetProperty(ref _displayNoUnaffectedFound, value);
             }
         }
 

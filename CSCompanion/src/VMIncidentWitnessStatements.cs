@@ -13,7 +13,7 @@ namespace CSCompanion
     public class VMIncidentWitnessStatements : VMBase
     {
         IList<VMIncidentWitnessStatement> _statements = null;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
         private bool _isRefreshing;
         private bool _userCanAdd = false;
 
@@ -36,9 +36,9 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            // The field name does not match: true here means no statements are shown.
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value); }
+            // True here means no statements are shown.
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value); }
         }
 
         public IList<VMIncidentWitnessStatement> Statements

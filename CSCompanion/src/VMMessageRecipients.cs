@@ -13,9 +13,9 @@ namespace CSCompanion
         IList<VMRecipientOrganization> _vmRecipients = null;
 
         /// <summary>
-        /// Despite the field name, true means the no-data message is shown.
+        /// True means the no-data message is shown.
         /// </summary>
-        bool _dataAvailable;
+        bool _displayNoDataFound;
 
         public VMMessageRecipients() 
         {
@@ -29,8 +29,8 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value); }
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value); }
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace CSCompanion
     {
         IList<VMIncident> _incidents = null;
 
-        bool _dataAvailable;
+        bool _displayNoDataFound;
         private bool _isRefreshing;
         private bool _userCanAdd = false;
 
@@ -45,8 +45,8 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value); }
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value); }
         }
 
         public void ApplyIncidentsToViewModelList(List<Incident> incidents)

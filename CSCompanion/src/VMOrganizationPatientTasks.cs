@@ -14,7 +14,7 @@ namespace CSCompanion
         private const string ALL_CARTS = "All Carts";
         IList<VMOrganizationPatientTask> _patientTasks = null;
 
-        bool _dataAvailable;
+        bool _displayNoDataFound;
         string _filterBy;
         bool _isRefreshing;
 
@@ -37,8 +37,8 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
-            set { SetProperty(ref _dataAvailable, value); }
+            get { return _displayNoDataFound; }
+            set { SetProperty(ref _displayNoDataFound, value); }
         }
 
         public string FilterBy

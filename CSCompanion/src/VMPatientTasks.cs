@@ -11,7 +11,7 @@ namespace CSCompanion
     public class VMPatientTasks : VMBase
     {
         private IList<VMPatientTask> _patientTasks;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
         private bool _isRefreshing;
 
         private string _residentsName;
@@ -40,14 +40,14 @@ namespace CSCompanion
         }
 
         /// <summary>
-        /// True means nothing is available to show; the field name says the opposite.
+        /// True means nothing is available to show.
         /// </summary>
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
+            get { return _displayNoDataFound; }
             set
             {
-                SetProperty(ref _dataAvailable, value);
+                SetProperty(ref _displayNoDataFound, value);
             }
         }
 

@@ -12,7 +12,7 @@ namespace CSCompanion
     public class VMResidents : VMBase
     {
         private bool _isRefreshing;
-        private bool _dataAvailable;
+        private bool _displayNoDataFound;
 
         private string _searchText = "";
 
@@ -44,10 +44,10 @@ namespace CSCompanion
 
         public bool DisplayNoDataFound
         {
-            get { return _dataAvailable; }
+            get { return _displayNoDataFound; }
             set
             {
-                SetProperty(ref _dataAvailable, value);
+                SetProperty(ref _displayNoDataFound, value);
             }
         }
 
