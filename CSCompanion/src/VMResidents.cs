@@ -17,7 +17,7 @@ namespace CSCompanion
         private string _searchText = "";
 
         protected IList<VMResidentDetail> _residents;
-        protected IList<VMResidentDetail> _canFilter;
+        protected IList<VMResidentDetail> _filteredResidents;
 
         public VMResidents()
         {
@@ -26,10 +26,10 @@ namespace CSCompanion
 
         public IList<VMResidentDetail> Residents
         {
-            get { return _canFilter; }
+            get { return _filteredResidents; }
             set
             {
-                SetProperty(ref _canFilter, value);
+                SetProperty(ref _filteredResidents, value);
             }
         }
 
