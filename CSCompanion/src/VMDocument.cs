@@ -143,15 +143,15 @@ namespace CSCompanion
         {
             get
             {
-                bool flag = false;
+                bool isPdf = false;
                 // A PDF is reported only once its file path is known, so the viewer does not bind
                 // to an empty path.
                 if (_isPdf && !string.IsNullOrEmpty(FilePath))
                 {
-                    flag = true;
+                    isPdf = true;
                 }
 
-                return flag;
+                return isPdf;
             }
             private set { SetProperty(ref _isPdf, value, nameof(IsPdf)); }
         }

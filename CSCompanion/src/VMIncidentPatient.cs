@@ -300,7 +300,7 @@ namespace CSCompanion
             {
                 // A date and time together at or after now are clamped to now; a past date keeps
                 // its time. For example, 23:00 today entered at 14:30 becomes 14:30.
-                var danow = DateTime.Now.TimeOfDay;
+                var now = DateTime.Now.TimeOfDay;
                 if (this._date.Date.Add(value).CompareTo(DateTime.Now) == -1)
                 {
                     this.SetProperty(ref _time, value);
@@ -308,8 +308,8 @@ namespace CSCompanion
                 }
                 else
                 {
-                    this.SetProperty(ref _time, danow);
-                    this.SetERVisitDateTimeFromSelected(this._date, danow);
+                    this.SetProperty(ref _time, now);
+                    this.SetERVisitDateTimeFromSelected(this._date, now);
                 }
             }
         }

@@ -108,10 +108,10 @@ namespace CSCompanion
             {
                 // The same joining rule applies here: injury "Bruise" with size "2cm" gives
                 // "Bruise:2cm".
-                var bp = !string.IsNullOrEmpty(this.Injury) ? this.Injury + ":" : "";
+                var injury = !string.IsNullOrEmpty(this.Injury) ? this.Injury + ":" : "";
                 var size = !string.IsNullOrEmpty(this.InjurySize) ? this.InjurySize : "";
 
-                return bp + size;
+                return injury + size;
             }
         }
 

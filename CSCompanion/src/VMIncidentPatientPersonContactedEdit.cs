@@ -124,7 +124,7 @@ namespace CSCompanion
             {
                 // A date and time together at or after now are clamped to now; a past date keeps
                 // its time. For example, 18:00 today chosen at 09:15 becomes 09:15.
-                var danow = DateTime.Now.TimeOfDay;
+                var now = DateTime.Now.TimeOfDay;
                 if (this._date.Date.Add(value).CompareTo(DateTime.Now) == -1)
                 {
                     this.SetProperty(ref _time, value);
@@ -132,8 +132,8 @@ namespace CSCompanion
                 }
                 else
                 {
-                    this.SetProperty(ref _time, danow);
-                    this.SetOccurredDateTimeFromSelected(this._date, danow);
+                    this.SetProperty(ref _time, now);
+                    this.SetOccurredDateTimeFromSelected(this._date, now);
                 }
             }
         }

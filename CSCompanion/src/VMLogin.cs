@@ -114,8 +114,8 @@ namespace CSCompanion
             {
                 // Both values come from the platform's IDeviceInfo implementation, looked up on
                 // every read.
-                var d = Xamarin.Forms.DependencyService.Get<IDeviceInfo>();
-                var s = string.Format("{0} - {1}", d.SystemName(), d.SystemVersion());
+                var deviceInfo = Xamarin.Forms.DependencyService.Get<IDeviceInfo>();
+                var s = string.Format("{0} - {1}", deviceInfo.SystemName(), deviceInfo.SystemVersion());
                 return s;
             }
         }

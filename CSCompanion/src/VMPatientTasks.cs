@@ -84,8 +84,8 @@ namespace CSCompanion
                 {
                     if (patientTask.IsComplete) continue; //only list not completed tasks
 
-                    VMPatientTask residentDetail = new VMPatientTask(patientTask);
-                    list.Add(residentDetail);
+                    VMPatientTask vmPatientTask = new VMPatientTask(patientTask);
+                    list.Add(vmPatientTask);
                 }
 
                 PatientTasks = list;
