@@ -128,8 +128,7 @@ namespace CSCompanion
             get
             {
                 var clock = App.clockService.Clock;
-                var result = UserClockServiceSmartFormat.SmartDateTime(clock, this.IncidentDateTime);
-                return result;
+                return UserClockServiceSmartFormat.SmartDateTime(clock, this.IncidentDateTime);
             }
         }
 

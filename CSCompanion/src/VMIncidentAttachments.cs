@@ -77,8 +77,7 @@ namespace CSCompanion
         {
             // Throws when no attachment has the given id, since FirstOrDefault yields null before
             // Raw is read.
-            DocumentReference detail = _attachments.Where(a => a.Id == id).FirstOrDefault().Raw;
-            return detail; 
+            return _attachments.Where(a => a.Id == id).FirstOrDefault().Raw;
         }
 
         //-------------------------------------

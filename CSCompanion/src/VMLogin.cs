@@ -115,8 +115,7 @@ namespace CSCompanion
                 // Both values come from the platform's IDeviceInfo implementation, looked up on
                 // every read.
                 var deviceInfo = Xamarin.Forms.DependencyService.Get<IDeviceInfo>();
-                var s = string.Format("{0} - {1}", deviceInfo.SystemName(), deviceInfo.SystemVersion());
-                return s;
+                return string.Format("{0} - {1}", deviceInfo.SystemName(), deviceInfo.SystemVersion());
             }
         }
 
