@@ -52,7 +52,7 @@ namespace CSCompanion
         public VMFacilityUsers() : base()
         {
             // Starts with an empty list so SelectedUser and ClearSelections work before any load.
-            Users = new List<VMFacilityUser>() as IList<VMFacilityUser>;
+            Users = new List<VMFacilityUser>();
         }
 
         //--------------------------------------

@@ -79,7 +79,7 @@ namespace CSCompanion
                         if(cart != null)
                         {
                             // The cart Id must be a valid Guid string, or Guid.Parse throws.
-                            var cartId = Guid.Parse(((ModelBase)cart).Id);
+                            var cartId = Guid.Parse(cart.Id);
                             // A task matches the cart through either its main cart or its
                             // alternate cart.
                             if (patientTask.CartId == cartId || patientTask.AltCartId == cartId)
