@@ -68,7 +68,7 @@ namespace CSCompanion
         private void InitiailzeMessageCenterSubscriptions()
         {
             // Id 0 is the select-cart item. Its subtitle shows the cart name rather than a count.
-            if (_menuItem.Id == 0)
+            if (_menuItem.Id == (int)CSMenuItemId.SelectCart)
             {
                 SubTitle = "";
 
@@ -82,7 +82,7 @@ namespace CSCompanion
                 // We next subscribe for any changes which might occur.
                 MessagingCenter.Subscribe<CartManager, string>(this, "CartSelected", (sender, arg) =>
                 {
-                    if (_menuItem.Id == 0)
+                    if (_menuItem.Id == (int)CSMenuItemId.SelectCart)
                     {
                         SubTitle = "";
                         SetSubTitleForSelectedCart(arg);
@@ -91,7 +91,7 @@ namespace CSCompanion
             }
 
             // Ids 1 to 3 and 7 take counts from the shared item-count message.
-            if (_menuItem.Id >= 1 && _menuItem.Id <= 3 || _menuItem.Id == 7)
+            if (_menuItem.Id >= (int)CSMenuItemId.Messages && _menuItem.Id <= (int)CSMenuItemId.Notifications || _menuItem.Id == (int)CSMenuItemId.ResidentTasks)
             {
                 // Countable menu items are Messages, Tasks, Notifications and Patient Tasks
                 MessagingCenter.Subscribe<ItemsCountManager, UserItemCounts>(this, "SuccessfulItemCountsResult", (sender, arg) =>
@@ -107,7 +107,7 @@ namespace CSCompanion
             {
                 if ((int)sender.MenuId == _menuItem.Id)
                 {
-                    if (_menuItem.Id == 0)
+                    if (_menuItem.Id == (int)CSMenuItemId.SelectCart)
                         SubTitle = theCount.ToString();
                     else
                         SetCount(theCount);
@@ -119,16 +119,16 @@ namespace CSCompanion
         {
             switch (_menuItem.Id)
             {
-                case 1:
+                case (int)CSMenuItemId.Messages:
                     SetCount(counts.Messages);
                     break;
-                case 2:
+                case (int)CSMenuItemId.FacilityTasks:
                     SetCount(counts.Tasks);
                     break;
-                case 3:
+                case (int)CSMenuItemId.Notifications:
                     SetCount(counts.Notifications);
                     break;
-                case 7:
+                case (int)CSMenuItemId.ResidentTasks:
                     SetCount(counts.PatientTasks);
                     break;
 
