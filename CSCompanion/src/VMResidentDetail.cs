@@ -3,6 +3,7 @@ using System.IO;
 using CSCore;
 using TeltaLor.Clock;
 using TeltaLor.Client.Models;
+using QuickMar.Security;
 
 namespace CSCompanion
 {
@@ -30,8 +31,8 @@ namespace CSCompanion
             {
                 // Permission flags are read by fixed index; with no signed-in user both rights
                 // stay false.
-                _userCanSubmitPhoto = userInfo.PermissionArray[10];
-                _userCanEditTasks = userInfo.PermissionArray[6];
+                _userCanSubmitPhoto = userInfo.PermissionArray[(int)SecurityRight.ResidentPhotoSubmit];
+                _userCanEditTasks = userInfo.PermissionArray[(int)SecurityRight.PatientTaskEdit];
             }
 
             _newPhotoBytes = null;
