@@ -106,7 +106,7 @@ namespace CSCore
             // "NoResponseRequired" reloads carts and the selection without sending the cart list.
             if (!string.IsNullOrEmpty(sender.AdditionalInfo) && sender.AdditionalInfo.Equals("NoResponseRequired"))
             {
-               await GetCarts(false).ConfigureAwait(false); ;
+               await GetCarts(false).ConfigureAwait(false);
             }
             else
             {

@@ -29,7 +29,7 @@ namespace CSCore
                 PostMessage mySend = new PostMessage();
 
                 mySend.Subject = csMessage.Subject;
-                mySend.IsUrgent = csMessage.Priority == MessagePriority.Urgent ? true : false;
+                mySend.IsUrgent = csMessage.Priority == MessagePriority.Urgent;
                 mySend.Message = csMessage.Body;
 
                 // To holds names separated by ';', each as "Last,First", e.g. "Smith,Ann;Lee,Bo".

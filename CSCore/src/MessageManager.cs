@@ -300,7 +300,7 @@ namespace CSCore
 		{
 			MessagingCenter.Subscribe<DefaultMessagingCenterSender, string>(this, "RequestMessage", async (sender, id) =>
 			{
-				await RequestMessage(id, "SuccessfulRequestMessageResult").ConfigureAwait(false); ;
+				await RequestMessage(id, "SuccessfulRequestMessageResult").ConfigureAwait(false);
 			});
 
 			// The three folder topics ignore the sender's paging state and always fetch the

@@ -137,12 +137,12 @@ namespace CSCore
 		{
 			MessagingCenter.Subscribe<DefaultMessagingCenterSender>(this, "RequestOrgTasks", async (sender) =>
 			{
-				await RequestTasks().ConfigureAwait(false); ;
+				await RequestTasks().ConfigureAwait(false);
 			});
 
 			MessagingCenter.Subscribe<DefaultMessagingCenterSender, string>(this, "RequestOrgTask", async (sender, taskId) =>
 			{
-				await RequestTask(taskId, "SuccessfulRequestOrgTaskResult").ConfigureAwait(false); ;
+				await RequestTask(taskId, "SuccessfulRequestOrgTaskResult").ConfigureAwait(false);
 			});
 
 			MessagingCenter.Subscribe<DefaultMessagingCenterSender, OrganizationTask>(this, "AssignOrganizationTask", async (sender, task) =>
