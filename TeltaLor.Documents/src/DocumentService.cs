@@ -34,8 +34,7 @@ namespace TeltaLor.Documents
             // The form fields travel as extra upload parameters beside the stream; ContactId and
             // MimeType are not among them, MimeType going as the content type instead. The server
             // answers with a list of references.
-            var returnList = await _client.Upload<List<DocumentReference>>(ModuleName, "CreateDocument", formModel.MimeType, attachmentStream, formModel.FileName, parameters);
-            return returnList;
+            return await _client.Upload<List<DocumentReference>>(ModuleName, "CreateDocument", formModel.MimeType, attachmentStream, formModel.FileName, parameters);
         }
 
         public async Task DeleteDocument(Guid attachmentId)
@@ -62,9 +61,7 @@ namespace TeltaLor.Documents
                 Payload = CSJsonConvert.Serialize(updateModel)
             };
 
-            DocumentReference result = await _client.Put<DocumentReference>(ModuleName, "UpdateDocument", parameters);
-
-            return result;
+            return await _client.Put<DocumentReference>(ModuleName, "UpdateDocument", parameters);
         }
 
         public async Task<byte[]> GetDocumentAttachment(Guid attachmentId)
@@ -77,8 +74,7 @@ namespace TeltaLor.Documents
                 }
             };
 
-            byte[] docdata = await _client.GetBytes(ModuleName, "GetDocumentAttachment", parameters);
-            return docdata;
+            return await _client.GetBytes(ModuleName, "GetDocumentAttachment", parameters);
         }
 
         public async Task<DocumentLists> GetDocuments(Guid referenceId, string referenceType)
@@ -132,8 +128,7 @@ namespace TeltaLor.Documents
                 }
             };
 
-            var referenceTypes = await _client.Get<DocumentReferenceType>(ModuleName, "GetReferenceTypes", parameters);
-            return referenceTypes;
+            return await _client.Get<DocumentReferenceType>(ModuleName, "GetReferenceTypes", parameters);
         }
     }
 
