@@ -41,8 +41,7 @@ namespace TeltaLor.Incidents
             };
 
             //Add the patient to the incident
-            var incident = await _client.Post<IncidentPatient>(ModuleName, "AddAffectedPatientToIncident", parameters);
-            return incident;
+            return await _client.Post<IncidentPatient>(ModuleName, "AddAffectedPatientToIncident", parameters);
         }
 
 
@@ -55,8 +54,7 @@ namespace TeltaLor.Incidents
             };
 
             //Add the witness statement
-            var statement = await _client.Post<IncidentWitness>(ModuleName, "AddWitnessStatement", parameters);
-            return statement;
+            return await _client.Post<IncidentWitness>(ModuleName, "AddWitnessStatement", parameters);
         }
 
 		public async Task<Incident> CreateIncident(Incident incidentModel)
@@ -68,8 +66,7 @@ namespace TeltaLor.Incidents
             };
 
             //Create the new incident
-            var incident = await _client.Post<Incident>(ModuleName, "CreateIncident", parameters);
-            return incident;
+            return await _client.Post<Incident>(ModuleName, "CreateIncident", parameters);
         }
 
 		/// <summary>
@@ -88,8 +85,7 @@ namespace TeltaLor.Incidents
             };
 
             //Delete the incident
-            var incident = await _client.Delete<Incident>(ModuleName, "DeleteIncident", parameters);
-            return incident;
+            return await _client.Delete<Incident>(ModuleName, "DeleteIncident", parameters);
         }
 
 
@@ -105,8 +101,7 @@ namespace TeltaLor.Incidents
             };
 
             //Get the incident
-            var incidentDetail = await _client.Get<IncidentDetail>(ModuleName, "GetIncident", parameters);
-            return incidentDetail;
+            return await _client.Get<IncidentDetail>(ModuleName, "GetIncident", parameters);
         }
 
 		/// <summary>
@@ -116,8 +111,7 @@ namespace TeltaLor.Incidents
 		public async Task<List<Incident>> GetOrganizationIncidents()
         {
             //Get the incidents
-            var incidents = await _client.Get<List<Incident>>(ModuleName, "GetOrganizationIncidents");
-            return incidents;
+            return await _client.Get<List<Incident>>(ModuleName, "GetOrganizationIncidents");
         }
 
 		public async Task<List<Incident>> GetPatientIncidents(Guid patientId)
@@ -132,8 +126,7 @@ namespace TeltaLor.Incidents
             };            
 
             //Get the incidents
-            var incidents = await _client.Get<List<Incident>>(ModuleName, "GetPatientIncidents", parameters);
-            return incidents;
+            return await _client.Get<List<Incident>>(ModuleName, "GetPatientIncidents", parameters);
         }
 
 		public async Task<List<IncidentPatientDetail>> GetPatientsForIncident(Guid incidentId)
@@ -148,8 +141,7 @@ namespace TeltaLor.Incidents
             };
 
             //Get the patients
-            var patients = await _client.Get<List<IncidentPatientDetail>>(ModuleName, "GetPatientsForIncident", parameters);
-            return patients;
+            return await _client.Get<List<IncidentPatientDetail>>(ModuleName, "GetPatientsForIncident", parameters);
         }
 
 		public async Task<List<IncidentWitness>> GetWitnessStatements(Guid incidentId)
@@ -164,8 +156,7 @@ namespace TeltaLor.Incidents
             };
 
             //Get the witness statements
-            var statements = await _client.Get<List<IncidentWitness>>(ModuleName, "GetWitnessStatements", parameters);
-            return statements;
+            return await _client.Get<List<IncidentWitness>>(ModuleName, "GetWitnessStatements", parameters);
         }
 
 		/// <summary>
@@ -184,8 +175,7 @@ namespace TeltaLor.Incidents
             };
 
             //Remove the patient
-            var patient = await _client.Delete<IncidentPatient>(ModuleName, "RemoveAffectedPatientOnIncident", parameters);
-            return patient;
+            return await _client.Delete<IncidentPatient>(ModuleName, "RemoveAffectedPatientOnIncident", parameters);
         }
 
 		/// <summary>
@@ -203,8 +193,7 @@ namespace TeltaLor.Incidents
             };
 
             //Delete the witness statement
-            var statement = await _client.Delete<IncidentWitness>(ModuleName, "DeleteWitnessStatement", parameters);
-            return statement;
+            return await _client.Delete<IncidentWitness>(ModuleName, "DeleteWitnessStatement", parameters);
         }
 
 		public async Task<IncidentPatient> UpdateAffectedPatientOnIncident(IncidentPatient incidentPatientnModel)
@@ -216,8 +205,7 @@ namespace TeltaLor.Incidents
             };
 
             //Update the patient
-            var patient = await _client.Put<IncidentPatient>(ModuleName, "UpdateAffectedPatientOnIncident", parameters);
-            return patient;
+            return await _client.Put<IncidentPatient>(ModuleName, "UpdateAffectedPatientOnIncident", parameters);
         }
 
         public async Task<Incident> UpdateIncident(Incident incidentModel)
@@ -229,8 +217,7 @@ namespace TeltaLor.Incidents
             };
 
             //Update the incident
-            var incident = await _client.Put<Incident>(ModuleName, "UpdateIncident", parameters);
-            return incident;
+            return await _client.Put<Incident>(ModuleName, "UpdateIncident", parameters);
         }
 
         public async Task<IncidentWitness> UpdateWitnessStatement(IncidentWitness witnessModel)
@@ -242,8 +229,7 @@ namespace TeltaLor.Incidents
             };
 
             //Update the witness statement
-            var statement = await _client.Put<IncidentWitness>(ModuleName, "UpdateWitnessStatement", parameters);
-            return statement;
+            return await _client.Put<IncidentWitness>(ModuleName, "UpdateWitnessStatement", parameters);
         }
 
 
@@ -288,8 +274,7 @@ namespace TeltaLor.Incidents
                 }
             };
 
-            var task = await _client.Get<List<IncidentPatientContact>>(ModuleName, "GetIncidentPatientContacts", parameters);
-            return task;
+            return await _client.Get<List<IncidentPatientContact>>(ModuleName, "GetIncidentPatientContacts", parameters);
         }
 
         /// <summary>
@@ -307,8 +292,7 @@ namespace TeltaLor.Incidents
                 Payload = CSJsonConvert.Serialize(postModel),
             };
 
-            var task = await _client.Post<IncidentPatientContact>(ModuleName, "CreateIncidentPatientContact", parameters);
-            return task;
+            return await _client.Post<IncidentPatientContact>(ModuleName, "CreateIncidentPatientContact", parameters);
         }
 
         /// <summary>
@@ -325,8 +309,7 @@ namespace TeltaLor.Incidents
                 },
                 Payload = CSJsonConvert.Serialize(putModel),
             };
-            var task = await _client.Put<IncidentPatientContact>(ModuleName, "UpdateIncidentPatientContact", parameters);
-            return task;
+            return await _client.Put<IncidentPatientContact>(ModuleName, "UpdateIncidentPatientContact", parameters);
         }
 
         public async Task DeleteIncidentPatientContact(Guid incidentPatientContactId)
