@@ -66,9 +66,7 @@ namespace TeltaLor.ChartNotes
 				Payload = CSJsonConvert.Serialize(model),
 			};
 
-			var response = await _client.Post<ChartNote>(ModuleName, nameof(CreateChartNote), parameters);
-
-			return response;
+			return await _client.Post<ChartNote>(ModuleName, nameof(CreateChartNote), parameters);
 		}
 
 		public async Task<ChartNote> UpdateChartNote(ChartNote viewModel)
@@ -84,9 +82,7 @@ namespace TeltaLor.ChartNotes
 				Payload = CSJsonConvert.Serialize(model),
 			};
 
-			var response = await _client.Put<ChartNote>(ModuleName, nameof(UpdateChartNote), parameters);
-
-			return response;
+			return await _client.Put<ChartNote>(ModuleName, nameof(UpdateChartNote), parameters);
 		}
 		#endregion
 	}
