@@ -69,9 +69,7 @@ namespace TeltaLor.Contacts
             };
 
             // Sent as a POST because the filter, including the category list, travels in the body.
-            var task = await _client.Post<List<ContactSelectorViewModel>>(ModuleName, "GetSelectorContacts", parameters);
-
-            return task;
+            return await _client.Post<List<ContactSelectorViewModel>>(ModuleName, "GetSelectorContacts", parameters);
         }
 
         /// <summary>
@@ -88,9 +86,7 @@ namespace TeltaLor.Contacts
                 }
             };
 
-            ContactReferenceDetail cr = await _client.Get<ContactReferenceDetail>(ModuleName, "GetContactReference", parameters);
-
-            return cr;
+            return await _client.Get<ContactReferenceDetail>(ModuleName, "GetContactReference", parameters);
         }
 
         /// <summary>
@@ -103,9 +99,7 @@ namespace TeltaLor.Contacts
                 Payload = CSJsonConvert.Serialize(postModel)
             };
 
-            ContactReferenceDetail cr = await _client.Post<ContactReferenceDetail>(ModuleName, "CreateContactReference", parameters);
-
-            return cr;
+            return await _client.Post<ContactReferenceDetail>(ModuleName, "CreateContactReference", parameters);
         }
 
         /// <summary>
@@ -124,9 +118,7 @@ namespace TeltaLor.Contacts
 
             // Uses the id from the query string; the put model also carries its own Id, and
             // nothing here checks that the two match.
-            ContactReferenceDetail cr = await _client.Put<ContactReferenceDetail>(ModuleName, "UpdateContactReference", parameters);
-
-            return cr;
+            return await _client.Put<ContactReferenceDetail>(ModuleName, "UpdateContactReference", parameters);
         }
 
         /// <summary>
@@ -154,9 +146,7 @@ namespace TeltaLor.Contacts
         public async Task<ContactLookupsViewModel> GetContactsLookupTypes()
         {
             // No parameters; the whole lookup set returns in one call.
-            var task = await _client.Get<ContactLookupsViewModel>(ModuleName, "GetContactsLookupTypes", null);
-
-            return task;
+            return await _client.Get<ContactLookupsViewModel>(ModuleName, "GetContactsLookupTypes", null);
         }
 
         #endregion
