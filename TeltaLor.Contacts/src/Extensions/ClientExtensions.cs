@@ -22,18 +22,18 @@ namespace TeltaLor.Contacts.Extensions
             Trace.TraceInformation("Registering Contact Service");
 
             // Reuses a registered instance, so repeated calls never register a second service.
-            var _respository = client.GetService<ContactService>();
+            var service = client.GetService<ContactService>();
 
-            if (_respository == null)
+            if (service == null)
             {
                 // Registration loads the named configuration resource before the service is handed
                 // out.
-                _respository = new ContactService(client);
+                service = new ContactService(client);
 
-                await client.RegisterService(_respository, CONFIGURATION_FILE);
+                await client.RegisterService(service, CONFIGURATION_FILE);
             }
 
-            return _respository;
+            return service;
         }
 
     }
