@@ -70,7 +70,7 @@ namespace TeltaLor.Clock
                 }
                 else
                 {
-                    retVal = (aDate < nowLocalDateTime.Date ? "Yesterday" : ClockContants.TomorrowConstant) + " " + clock.TimePattern.Format(aTime);
+                    retVal = (aDate < nowLocalDateTime.Date ? ClockContants.YesterdayConstant : ClockContants.TomorrowConstant) + " " + clock.TimePattern.Format(aTime);
                 }
 
             }
