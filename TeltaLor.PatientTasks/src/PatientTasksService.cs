@@ -32,8 +32,7 @@ namespace TeltaLor.PatientTasks
                 Payload = CSJsonConvert.Serialize(model)
             };
 
-            PatientTask task = await _client.Put<PatientTask>(ModuleName, "CompletePatientTask", parameters);
-            return task;
+            return await _client.Put<PatientTask>(ModuleName, "CompletePatientTask", parameters);
         }
 
         public async Task<PatientTask> CreatePatientTask(PatientTask patientTask)
@@ -46,8 +45,7 @@ namespace TeltaLor.PatientTasks
                 Payload = CSJsonConvert.Serialize(model)
             };
 
-            PatientTask task = await _client.Post<PatientTask>(ModuleName, "PostPatientTask", parameters);
-            return task;
+            return await _client.Post<PatientTask>(ModuleName, "PostPatientTask", parameters);
         }
 
         public async Task DeletePatientTask(Guid patientTaskId)
@@ -61,7 +59,7 @@ namespace TeltaLor.PatientTasks
             };
 
             // The response body is read as a string and then discarded.
-            string task = await _client.Delete<string>(ModuleName, "DeletePatientTask", parameters);
+            await _client.Delete<string>(ModuleName, "DeletePatientTask", parameters);
         }
 
         public async Task<PatientTask> GetPatientTask(Guid taskId)
@@ -74,8 +72,7 @@ namespace TeltaLor.PatientTasks
                 }
             };
 
-            PatientTask task = await _client.Get<PatientTask>(ModuleName, "GetPatientTask", parameters);
-            return task;
+            return await _client.Get<PatientTask>(ModuleName, "GetPatientTask", parameters);
         }
 
         public async Task<List<PatientTask>> GetPatientTasks(Guid patientId)
@@ -89,22 +86,19 @@ namespace TeltaLor.PatientTasks
                 }
             };
 
-            List<PatientTask> task = await _client.Get<List<PatientTask>>(ModuleName, "GetPatientTasks", parameters);
-            return task;
+            return await _client.Get<List<PatientTask>>(ModuleName, "GetPatientTasks", parameters);
         }
 
         public async Task<List<OrganizationPatientTask>> GetPatientTasksForOrgaization()
         {
             // No query parameters are sent; the call takes the organization from the client's own
             // context.
-            List<OrganizationPatientTask> task = await _client.Get<List<OrganizationPatientTask>>(ModuleName, "OrganizationPatientTasks", null);
-            return task;
+            return await _client.Get<List<OrganizationPatientTask>>(ModuleName, "OrganizationPatientTasks", null);
         }
 
         public async Task<List<PRNResult>> GetPRNResultCodes()
         {
-            List<PRNResult> task = await _client.Get<List<PRNResult>>(ModuleName, "PRNResultCodes", null);
-            return task;
+            return await _client.Get<List<PRNResult>>(ModuleName, "PRNResultCodes", null);
         }
 
         public async Task<PatientTask> UpdatePatientTask(PatientTask patientTask)
@@ -116,8 +110,7 @@ namespace TeltaLor.PatientTasks
                 Payload = CSJsonConvert.Serialize(model)
             };
 
-            PatientTask task = await _client.Put<PatientTask>(ModuleName, "PutPatientTask", parameters);
-            return task;
+            return await _client.Put<PatientTask>(ModuleName, "PutPatientTask", parameters);
         }
     }
 }
