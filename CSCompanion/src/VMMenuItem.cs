@@ -67,7 +67,7 @@ namespace CSCompanion
 
         private void InitiailzeMessageCenterSubscriptions()
         {
-            // Id 0 is the select-cart item. Its subtitle shows the cart name rather than a count.
+            // The select-cart item's subtitle shows the cart name rather than a count.
             if (_menuItem.Id == (int)CSMenuItemId.SelectCart)
             {
                 SubTitle = "";
@@ -90,7 +90,7 @@ namespace CSCompanion
                 });
             }
 
-            // Ids 1 to 3 and 7 take counts from the shared item-count message.
+            // These items take counts from the shared item-count message.
             if (_menuItem.Id >= (int)CSMenuItemId.Messages && _menuItem.Id <= (int)CSMenuItemId.Notifications || _menuItem.Id == (int)CSMenuItemId.ResidentTasks)
             {
                 // Countable menu items are Messages, Tasks, Notifications and Patient Tasks
@@ -101,7 +101,7 @@ namespace CSCompanion
             }
 
 
-            // A direct count push for any item, matched by MenuId. On item 0 it replaces the
+            // A direct count push for any item, matched by MenuId. On the select-cart item it replaces the
             // subtitle, and zero is shown too.
             MessagingCenter.Subscribe<MenuCountSender, int>(this, "UpdateMenuCount", (sender, theCount) =>
             {
